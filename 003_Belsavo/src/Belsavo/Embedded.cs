@@ -12,7 +12,6 @@ using System.Xml;
 using System.Xml.Serialization;
 
 using Tools;
-using Tools.Database;
 using Tools.Windows.Forms;
 using Tools.Xml.Serialization;
 using Tools.Security.Cryptography;
@@ -1059,7 +1058,6 @@ namespace Belsavo
     {
       reminder = new Reminder(this);
       reminder.InitializeReminder(interval);
-      reminder.StartReminder();
       reminder.RunNow();
     }
 

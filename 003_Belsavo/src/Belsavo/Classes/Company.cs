@@ -1,20 +1,18 @@
 using System;
 using System.Text;
 using System.Xml.Serialization;
-using Tools.DataTools;
 using System.Data;
 using Evlarix.Business.Services;
 using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 using Belsavo.Classes.Log;
 using Tools.TraceS;
-using Evlarix.Basic.Base.Item.XMLObjectService;
 
 namespace Belsavo.Classes
 {
 	[Guid("812E7A02-1C5B-33BF-9F8E-E93DFC45B9D7")]
 	[ProgId ("Kelp.Eat.Belsavo.Company")]
-	[XmlRoot("Company", Namespace="http://vendor.example/schemas/Belsavo/1.0/Company", IsNullable=false)]
+	[XmlRoot("Company", Namespace="http://wellarex.com/schemas/Belsavo/1.0/Company", IsNullable=false)]
 	[ClassInterface(ClassInterfaceType.AutoDual)]
 	public class Company :
 #region interfaces

@@ -13,7 +13,7 @@ namespace Belsavo.Classes
 {
 	[Guid( "6289E67D-3D4F-3FA4-A4D7-1C493E712011" )]
 	[ClassInterface( ClassInterfaceType.AutoDual )]
-	[XmlRoot( "CompanyCollection", Namespace = "http://vendor.example/schemas/Belsavo/1.0/Company", IsNullable = false )]
+	[XmlRoot( "CompanyCollection", Namespace = "http://wellarex.com/schemas/Belsavo/1.0/Company", IsNullable = false )]
 	[ProgId("Kelp.Eat.Belsavo.Companies")]
 	public class CompanyCollection : List<Company>, IDataCollection, IBindingList
 	{

@@ -7,12 +7,9 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 using Tools;
-using Tools.Data;
 using Tools.TraceS;
-using Tools.StringS;
 
 using Evlarix.Business.Services;
-using Evlarix.Business.Objects;
 using System.Data.SqlClient;
 
 namespace Belsavo.Classes

@@ -14,7 +14,7 @@ namespace Belsavo.Classes
 	[ClassInterface(ClassInterfaceType.AutoDual)]
 	[ProgId("Kelp.Eat.Belsavo.Group")]
 	[Guid("6B1949BF-A2EB-3BE2-B6C1-90F754A9F06C")]
-	public class Group : IDataItem
+	public partial class Group : IDataItem
 	{
 		public Group()
 		{

@@ -10,7 +10,6 @@ namespace Belsavo.Classes
 	using System.Runtime.InteropServices;
 	using Evlarix.Business.Services;
 	using System.ComponentModel;
-	using Tools.DBTools;
 	using Tools.TraceS;
 
 	/// <summary>

@@ -293,7 +293,7 @@ namespace Belsavo.Classes
             // A missing row is only traced, and Status becomes Delete either way.
             if (command.ExecuteNonQuery() == 0)
             {
-                TraceS.Trace.TraceData(TraceEventType.Information, 0, 
+                Tools.TraceS.Trace.TraceData(TraceEventType.Information, 0, 
                     new Exception("Druh sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(query)));
             }
 			Status = StatusCode.Delete;

@@ -6,7 +6,6 @@ using System.Data.SqlClient;
 using Belsavo.Classes.Log;
 using Belsavo.BelsavoService;
 using Evlarix.Business.Services;
-using Evlarix.Enums;
 using System.Diagnostics;
 using Tools.TraceS;
 
@@ -66,10 +65,10 @@ namespace Belsavo.Classes
         #endregion
 
         /// <summary>
-        /// Internal, so only this assembly can read or set the source row.
+        /// The source row; public, as IDataItem requires.
         /// </summary>
         [XmlIgnore]
-        internal DataRow Row
+        public DataRow Row
         {
             get { return row; }
             set { row = value; }

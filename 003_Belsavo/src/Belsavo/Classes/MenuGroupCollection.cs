@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using Belsavo.Classes.Log;
 using Belsavo.BelsavoService;
 using Evlarix.Business.Services;
-using Evlarix.Enums;
 using Tools.TraceS;
 
 namespace Belsavo.Classes
@@ -143,7 +142,7 @@ namespace Belsavo.Classes
         [ComVisible(false)]
         internal static Belsavo.BelsavoService.MenuGroup[] ConvertToServiceObject(MenuGroupCollection obj)
         {
-            return (Belsavo.BelsavoService.MenuGroup[])ConvertObject.ChangeTypeObject(typeof(MenuGroup[]),
+            return (Belsavo.BelsavoService.MenuGroup[])Embedded.ChangeTypeObject(typeof(MenuGroup[]),
                                              typeof(Belsavo.BelsavoService.MenuGroup[]),
                                              obj.GetArray());
         }
@@ -151,7 +150,7 @@ namespace Belsavo.Classes
         internal static MenuGroupCollection ConvertFromServiceObject(BelsavoService.MenuGroup[] obj, int companyId)
         {
             // obj must be non-null, because GetType is called on it.
-            return new MenuGroupCollection((MenuGroup[])ConvertObject.ChangeTypeObject(obj.GetType(), typeof(MenuGroup[]), obj), companyId);
+            return new MenuGroupCollection((MenuGroup[])Embedded.ChangeTypeObject(obj.GetType(), typeof(MenuGroup[]), obj), companyId);
         }
 
         #region IDataCollection Members

@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 
 
 using Evlarix.Business.Services;
-using Evlarix.Classes;
 using Tools.TraceS;
 
 
@@ -29,7 +28,7 @@ namespace Belsavo.Classes
 	[Guid("B47BE92C-07E8-300D-BD8E-D9D02EC3F661")]
 	[ClassInterfaceAttribute(ClassInterfaceType.AutoDual)]
 	[ProgId("Kelp.Eat.Belsavo.Order")]
-	[XmlRoot("Order", Namespace="http://vendor.example/schemas/Belsavo/1.0/Order", IsNullable=false)]  public class Order : IDataItem
+	[XmlRoot("Order", Namespace="http://wellarex.com/schemas/Belsavo/1.0/Order", IsNullable=false)]  public class Order : IDataItem
 	{
 
         /// <summary>

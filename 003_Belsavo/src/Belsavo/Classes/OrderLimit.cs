@@ -7,12 +7,9 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 
 using Tools;
-using Tools.Data;
 using Tools.TraceS;
-using Tools.StringS;
 
 using Evlarix.Business.Services;
-using Evlarix.Business.Objects;
 using System.Data.SqlClient;
 
 namespace Belsavo.Classes
@@ -591,7 +588,7 @@ namespace Belsavo.Classes
             // not throw.
             if (dCmd.ExecuteNonQuery() == 0)
             {
-                TraceS.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0, new Exception("Časový limit objednávania sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(deleteStatement)));
+                Tools.TraceS.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0, new Exception("Časový limit objednávania sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(deleteStatement)));
             }
 
             Status = StatusCode.Delete;

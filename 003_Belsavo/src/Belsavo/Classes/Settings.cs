@@ -9,7 +9,7 @@ namespace Belsavo.Classes
     /// </summary>
     [Guid("7E746FE0-70AE-30DC-B3E3-EF6B55CB8087")]
     [ProgId("Kelp.Eat.Belsavo.Settings")]
-    [XmlRoot(ElementName = "Settings", Namespace = "http://vendor.example/schemas/Belsavo/1.0/Settings", IsNullable = false)]
+    [XmlRoot(ElementName = "Settings", Namespace = "http://wellarex.com/schemas/Belsavo/1.0/Settings", IsNullable = false)]
 	[ClassInterface(ClassInterfaceType.AutoDual)]
     public class Settings
     {
@@ -96,7 +96,7 @@ namespace Belsavo.Classes
                 XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
                 // The empty prefix maps to the same namespace as the XmlRoot on Settings; the
                 // conversion is given this mapping so it can match that root namespace.
-                ns.Add("", "http://vendor.example/schemas/Belsavo/1.0/Settings");
+                ns.Add("", "http://wellarex.com/schemas/Belsavo/1.0/Settings");
                 // obj.GetType() is called first, so a null obj throws.
                 return (Settings)Embedded.ChangeTypeObject(obj.GetType(), typeof(Settings), obj, ns);
         }

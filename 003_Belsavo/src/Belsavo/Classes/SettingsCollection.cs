@@ -12,7 +12,7 @@ namespace Belsavo.Classes
     /// </summary>
     [Guid("14BF2E94-8A27-3088-9FD6-95C75B2DD01E")]
     [ProgId("Kelp.Eat.Belsavo.Settings")]
-    [XmlRoot(ElementName = "SettingsCollection", Namespace = "http://vendor.example/schemas/Belsavo/1.0/Settings", IsNullable = false)]
+    [XmlRoot(ElementName = "SettingsCollection", Namespace = "http://wellarex.com/schemas/Belsavo/1.0/Settings", IsNullable = false)]
 	[ClassInterface(ClassInterfaceType.AutoDual)]
     public class SettingsCollection : List<Settings>, IDataCollection
     {

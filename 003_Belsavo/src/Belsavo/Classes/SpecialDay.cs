@@ -754,7 +754,7 @@ namespace Belsavo.Classes
 
 			if (sqlCommand.ExecuteNonQuery() == 0)
 
-				TraceS.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0, new Exception("Špeciálny deň sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(sql)));
+				Tools.TraceS.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0, new Exception("Špeciálny deň sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(sql)));
 
 
 

@@ -5,12 +5,9 @@ using System.Data.SqlClient;
 using System.Runtime.InteropServices;
 
 using Tools;
-using Tools.Data;
-using Tools.Serializing;
 using Tools.TraceS;
 
 using Evlarix.Business.Services;
-using Evlarix.Business.Objects;
 using System.Xml.Serialization;
 
 namespace Belsavo.Classes
@@ -319,7 +316,7 @@ namespace Belsavo.Classes
             // deleting twice does not fail the save.
             if (dCmd.ExecuteNonQuery() == 0)
             {
-                TraceS.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0, new Exception("Terminál sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(deleteStatement)));
+                Tools.TraceS.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0, new Exception("Terminál sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(deleteStatement)));
             }
 
             // Status stays Delete afterwards, so calling Save again issues the delete once more.

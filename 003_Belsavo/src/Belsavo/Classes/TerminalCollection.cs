@@ -6,11 +6,7 @@ namespace Belsavo.Classes
 	using System.Data.SqlClient;
 	using System.Xml.Serialization;
 	using System.Runtime.InteropServices;
-	using Tools.DBTools;
-	using Evlarix.BusinessObjects;
-	using Evlarix.General;
 	using Evlarix.Business.Services;
-	using Tools.CryptographyS;
 	using System.ComponentModel;
 	using Belsavo.BelsavoService;
 

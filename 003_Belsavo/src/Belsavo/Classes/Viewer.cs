@@ -469,7 +469,7 @@ namespace Belsavo.Classes
 
             System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(sql, con.SqlConnection, con.Transaction);
             if (sqlCommand.ExecuteNonQuery() == 0)
-                TraceS.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0,
+                Tools.TraceS.Trace.TraceData(System.Diagnostics.TraceEventType.Information, 0,
                     new Exception("Konto sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(sql)));
             this.Status = StatusCode.Delete;
         }

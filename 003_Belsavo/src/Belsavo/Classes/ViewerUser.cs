@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Data.SqlClient;
 using Belsavo.Classes.Log;
 using Evlarix.Business.Services;
-using Evlarix.Enums;
 using System.Diagnostics;
 using Tools.TraceS;
 

@@ -8,7 +8,6 @@ using System.Xml.Serialization;
 using Belsavo.Classes.Log;
 using Belsavo.BelsavoService;
 using Evlarix.Business.Services;
-using Evlarix.Enums;
 using Tools.TraceS;
 
 namespace Belsavo.Classes
@@ -156,7 +155,7 @@ namespace Belsavo.Classes
         {
             // The array types must keep matching member names for the conversion to carry values
             // across.
-            return (Belsavo.BelsavoService.ViewerUser[])ConvertObject.ChangeTypeObject(typeof(ViewerUser[]),
+            return (Belsavo.BelsavoService.ViewerUser[])Embedded.ChangeTypeObject(typeof(ViewerUser[]),
                                              typeof(Belsavo.BelsavoService.ViewerUser[]),
                                              obj.GetArray());
         }
@@ -164,7 +163,7 @@ namespace Belsavo.Classes
         internal static ViewerUserCollection ConvertFromServiceObject(BelsavoService.ViewerUser[] obj, int companyId)
         {
             // obj must not be null, because obj.GetType() is called before any conversion.
-            return new ViewerUserCollection((ViewerUser[])ConvertObject.ChangeTypeObject(obj.GetType(), typeof(ViewerUser[]), obj), companyId);
+            return new ViewerUserCollection((ViewerUser[])Embedded.ChangeTypeObject(obj.GetType(), typeof(ViewerUser[]), obj), companyId);
         }
 
         #region IDataCollection Members

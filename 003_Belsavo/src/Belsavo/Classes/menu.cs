@@ -449,7 +449,7 @@ namespace Belsavo.Classes
             // succeeds. Status is set to Delete in both cases.
             if (command.ExecuteNonQuery() == 0)
             {
-                TraceS.Trace.TraceData(TraceEventType.Information, 0,
+                Tools.TraceS.Trace.TraceData(TraceEventType.Information, 0,
                     new Exception("Menu sa nepodarilo zmazať (v databáze sa už pravdepodobne nenachádza).", new Exception(command.CommandText)));
             }
             Status = StatusCode.Delete;

@@ -1,5 +1,4 @@
 using System;
-using Evlarix.Business.Providers;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Evlarix.Business.Providers;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
