@@ -2039,12 +2039,12 @@ namespace Comm
 
             // With no link, or a link that is down, every version-gated property is shown. The
             // gate applies only to a connected terminal.
-            bool enable11 = (this.eecp == null || !this.eecp.Connected || this.eecp.Version >= EECPVersion.V_1_005);
+            bool enable11 = (this.eecp == null || !this.eecp.Connected || this.eecp.Version >= EECPVersion.V1_5);
             this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "FunctionR2", (enable11));
             this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "FunctionR2Type", (enable11 && functionR2 == FunctionReaderExternReader.On));
 
 
-            bool enable12 = (this.eecp == null || !this.eecp.Connected || this.eecp.Version >= EECPVersion.V_1_006);
+            bool enable12 = (this.eecp == null || !this.eecp.Connected || this.eecp.Version >= EECPVersion.V1_6);
             this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "TimeforTakeFreeFood", (enable12 && this.ApplicationType == ApplicationType.Pass));
 
             this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "ShowUserName", (enable12 && this.ApplicationType == ApplicationType.Pass));

@@ -111,6 +111,12 @@ namespace Comm
         /// </summary>
         [Description("Vypnuté")]
         Off = 0,
+
+        /// <summary>
+        /// Communication with PC.
+        /// </summary>
+        [Description("Komunikácia s PC")]
+        DalbevanCP = 5,
     }
 
     /// <summary>

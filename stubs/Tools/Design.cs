@@ -166,9 +166,19 @@ namespace Tools.ComponentModel.Design
                 if (attributes == null || attributes.All(a => dpd.Attributes.Contains(a) || (dpd.Attributes[a.GetType()] == null && a.IsDefaultAttribute())))
                     list.Add(dpd);
             }
-            PropertyDescriptor[] sorted = list.OrderBy(p => { OrderPropertyAttribute o = (OrderPropertyAttribute)p.Attributes[typeof(OrderPropertyAttribute)]; return o == null ? int.MaxValue : o.Order; }).ToArray();
-            // Sorting by the names keeps this order even where a grid sorts the collection again.
+            PropertyDescriptor[] sorted = list.OrderBy(p => Order(p)).ToArray();
+            // A grid may sort the properties again: by the names kept with the collection (.NET) or by the label
+            // (Mono), so each label starts with as many zero-width spaces as there are later order values.
+            List<int> orders = sorted.Select(p => Order(p)).Distinct().ToList();
+            foreach (DynamicPropertyDescriptor dpd in sorted)
+                dpd.prefix = new string('\u200B', orders.Count - 1 - orders.IndexOf(Order(dpd)));
             return new PropertyDescriptorCollection(sorted).Sort(sorted.Select(p => p.Name).ToArray());
+        }
+
+        private static int Order(PropertyDescriptor pd)
+        {
+            OrderPropertyAttribute order = (OrderPropertyAttribute)pd.Attributes[typeof(OrderPropertyAttribute)];
+            return order == null ? int.MaxValue : order.Order;
         }
 
         PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties()
@@ -192,6 +202,7 @@ namespace Tools.ComponentModel.Design
             private readonly PropertyDescriptor inner;
             private readonly bool hasDefault;
             private readonly object defaultValue;
+            internal string prefix = "";
 
             public DynamicPropertyDescriptor(PropertyDescriptor inner, Attribute[] attributes, bool hasDefault, object defaultValue)
                 : base(inner.Name, attributes)
@@ -201,8 +212,9 @@ namespace Tools.ComponentModel.Design
                 this.defaultValue = defaultValue;
             }
 
+            public override string DisplayName { get { return prefix + base.DisplayName; } }
             public override Type ComponentType { get { return inner.ComponentType; } }
-            public override bool IsReadOnly { get { return inner.IsReadOnly || ReadOnlyAttribute.Yes.Equals(Attributes[typeof(ReadOnlyAttribute)]); } }
+            public override bool IsReadOnly { get { return inner.IsReadOnly; } }
             public override Type PropertyType { get { return inner.PropertyType; } }
             public override object GetValue(object component) { return inner.GetValue(component); }
             public override bool CanResetValue(object component) { return hasDefault ? !IsReadOnly && ShouldSerializeValue(component) : inner.CanResetValue(component); }
