@@ -109,8 +109,8 @@ namespace Comm
                         {
                             throw new Exception("Nesprávny formát dátumu (rok a mesiac) v prijatých dátach:" + year);
                         }
-                        // Every parsed day keeps the first of the month.
-                        day.Date = date;
+                        // Day i is dated by its slot: the first of the month plus i - 1 days.
+                        day.Date = date.AddDays(i - 1);
                         // The dinner number must be a digit, otherwise int.Parse throws and the
                         // outer catch wraps it.
                         day.DinnerNo = int.Parse(days.Substring(2 * i - 2, 1));
