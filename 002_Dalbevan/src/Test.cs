@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 using Comm;
 using Dalbevan.Classes;
+using Day = Dalbevan.Classes.Day;
+using User = Dalbevan.Classes.User;
 
 namespace Dalbevan
 {
@@ -434,7 +436,8 @@ namespace Dalbevan
             // Service below shows the message instead.
             try
             {
-                EECP ec = new Comm.EECP(21209, "192.168.97.200");
+                Config c = dalbevan.ConvertXmlToConfig(File.Exists("hestiaconfig.xml") ? File.ReadAllText("hestiaconfig.xml") : "");
+                EECP ec = new Comm.EECP(c.EECPSettings.IpPort, c.EECPSettings.IpAddress);
                 ec.Login("admin", true);
                 // The time sent is the picker value plus the hour and minute offsets. nudHours and
                 // nudMinutes keep the default maximum of 100, so offsets roll over: from midnight,
@@ -465,7 +468,8 @@ namespace Dalbevan
         {
             try
             {
-                EECP ec = new Comm.EECP(21209, "192.168.97.18");
+                Config c = dalbevan.ConvertXmlToConfig(File.Exists("hestiaconfig.xml") ? File.ReadAllText("hestiaconfig.xml") : "");
+                EECP ec = new Comm.EECP(c.EECPSettings.IpPort, c.EECPSettings.IpAddress);
                 ec.Login("admin", true);
                 ec.GetTablesContent(true, "", false);
                 ec.Logout();

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Tools.Text;
 using System.Runtime.InteropServices;
-using Dalbevan.Classes.Galroto;
 
 namespace Dalbevan.Classes
 {

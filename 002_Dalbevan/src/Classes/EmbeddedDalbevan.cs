@@ -371,7 +371,7 @@ namespace Dalbevan.Classes
                     if (conf == null || conf.EECPSettings == null)
                         return true;
                     else
-                        return conf.EECPSettings.ApplicationType == ApplicationType.TerminalSynchroMenu;               
+                        return conf.EECPSettings.ApplicationType == ApplicationType.Order;               
                 }
                 catch (Exception ex)
                 {
@@ -382,7 +382,7 @@ namespace Dalbevan.Classes
         }
 
         /// <summary>
-        /// For a TerminalSynchroMenu terminal this is always true. Otherwise the caller's flag is
+        /// For an Order terminal this is always true. Otherwise the caller's flag is
         /// passed through.
         /// </summary>
         public bool MakeSyncMenu(bool existFreeMenu)
@@ -402,7 +402,7 @@ namespace Dalbevan.Classes
                     if (conf == null || conf.EECPSettings == null)
                         return true;
                     else
-                        return conf.EECPSettings.ApplicationType == ApplicationType.TerminalSynchroMenu;
+                        return conf.EECPSettings.ApplicationType == ApplicationType.Order;
                 }
                 catch (Exception ex)
                 {
@@ -661,17 +661,17 @@ namespace Dalbevan.Classes
         }
 
         /// <summary>
-        /// ConnectionType selects the transport: PC_Terminal uses the serial port and baud rate,
-        /// and Ethernet uses the IP port and address. For any other type, the previous EECP is kept
+        /// ConnectionType selects the transport: SerialPort uses the serial port and baud rate,
+        /// and TcpIp uses the IP port and address. For any other type, the previous EECP is kept
         /// unchanged.
         /// </summary>
         private void InitializeConfigP(Config config)
         {
-            if (config.EECPSettings.ConnectionType == CommunicationType.PC_Terminal)
+            if (config.EECPSettings.ConnectionType == CommunicationType.SerialPort)
             {
                 EECP = new EECP(config.EECPSettings.ComPort, config.EECPSettings.BaudRate);
             }
-            else if (conf.EECPSettings.ConnectionType == CommunicationType.Ethernet)
+            else if (conf.EECPSettings.ConnectionType == CommunicationType.TcpIp)
             {
                 EECP = new EECP(config.EECPSettings.IpPort, config.EECPSettings.IpAddress);
             }
@@ -1090,7 +1090,7 @@ namespace Dalbevan.Classes
                     {
                         // Host users are copied field by field into the communication type. Any
                         // field added to User must also be added here to reach the terminal.
-                        userList.Add(new Comm.User(u.Code, u.UserId, u.Name, u.AgeGroup, u.Credit, u.GroupId, u.GroupName, u.IsCredit, u.MaxFoodCount, u.MinCredit, u.AllowNotMakeOrder, u.Status));
+                        userList.Add(new Comm.User(u.Code, u.UserId, u.Name, u.AgeGroup, u.Credit, u.GroupId, u.GroupName, u.IsCredit, u.MaxFoodCount, u.MinCredit, u.AllowNotMakeOrder, (Comm.Status)u.Status));
                     }
 
                     EECP.AddUsers(userList, updateUser);
@@ -1153,11 +1153,11 @@ namespace Dalbevan.Classes
             }
         }
 
-        public RecordCollection CreateRecord()
+        public Record CreateRecord()
         {
             try
             {
-                return new RecordCollection();
+                return new Record();
             }
             catch (Exception ex)
             {
@@ -1247,8 +1247,7 @@ namespace Dalbevan.Classes
                             commDay.Date = day.Date;
                             commDay.DinnerNo = day.DinnerNo;
                             commDay.Quantity = day.Quantity;
-                            // KindID is sent to the terminal, but GetRecords does not copy it
-                            // back. Records read from the terminal have no kind set.
+                            // KindID is sent to the terminal, and GetRecords copies it back.
                             commDay.KindId = day.KindID;
                             days.Add(commDay);
                         }
@@ -1310,6 +1309,7 @@ namespace Dalbevan.Classes
                                 day.Date = eday.Date;
                                 day.DinnerNo = eday.DinnerNo;
                                 day.Quantity = eday.Quantity;
+                                day.KindID = eday.KindId;
                                 record.Days.Add(day);
                             }
                             records.Add(record);
@@ -1776,14 +1776,14 @@ namespace Dalbevan.Classes
         }
 
         /// <summary>
-        /// A menu is sent only when the terminal type is TerminalSynchroMenu or the caller passes
+        /// A menu is sent only when the terminal type is Order or the caller passes
         /// freeMenuIsOn.
         /// </summary>
         public void CompleteSendMenu2(string xml, bool freeMenuIsOn)
         {
             Initialize(xml);
 
-            if (conf.EECPSettings.ApplicationType != ApplicationType.TerminalSynchroMenu && !freeMenuIsOn)
+            if (conf.EECPSettings.ApplicationType != ApplicationType.Order && !freeMenuIsOn)
                 return;
 
             Login();
@@ -1792,15 +1792,15 @@ namespace Dalbevan.Classes
                 SetDateTime(DateTime.Now);
                 SendMenu(true);
 
-                // For a TerminalSynchroMenu terminal the menu is followed by a restart. Its
+                // For an Order terminal the menu is followed by a restart. Its
                 // successful probe already logs out, so the finally logs out only for the other
                 // type.
-                if (conf.EECPSettings.ApplicationType == ApplicationType.TerminalSynchroMenu)
+                if (conf.EECPSettings.ApplicationType == ApplicationType.Order)
                     RestartWithWait(true);
             }
             finally
             {
-                if (conf.EECPSettings.ApplicationType != ApplicationType.TerminalSynchroMenu)
+                if (conf.EECPSettings.ApplicationType != ApplicationType.Order)
                     Logout();
             }
         }
@@ -1814,7 +1814,7 @@ namespace Dalbevan.Classes
         {
             Initialize(xml);
 
-            if (conf.EECPSettings.ApplicationType != ApplicationType.TerminalSynchroMenu && !freeMenuIsOn)
+            if (conf.EECPSettings.ApplicationType != ApplicationType.Order && !freeMenuIsOn)
                 return;
 
             Login();
@@ -1843,14 +1843,14 @@ namespace Dalbevan.Classes
         }
 		
 		/// <summary>
-		/// Passed records are read only from terminals that are not TerminalSynchroMenu. Booked
-		/// records are read only from TerminalSynchroMenu terminals.
+		/// Passed records are read only from terminals that are not Order terminals. Booked
+		/// records are read only from Order terminals.
 		/// </summary>
 		public void CompleteGetPassedRecords(string xml)
         {
             Initialize(xml);
 
-            if (conf.EECPSettings.ApplicationType == ApplicationType.TerminalSynchroMenu)
+            if (conf.EECPSettings.ApplicationType == ApplicationType.Order)
                 return;
 
             Login();
@@ -1868,7 +1868,7 @@ namespace Dalbevan.Classes
         {
             Initialize(xml);
 
-            if (conf.EECPSettings.ApplicationType == ApplicationType.TerminalSynchroMenu)
+            if (conf.EECPSettings.ApplicationType == ApplicationType.Order)
                 return;
 
             Login();
@@ -1942,7 +1942,7 @@ namespace Dalbevan.Classes
         {
             Initialize(xml);
 
-            if (conf.EECPSettings.ApplicationType != ApplicationType.TerminalSynchroMenu)
+            if (conf.EECPSettings.ApplicationType != ApplicationType.Order)
                 return;
 
             Login();
@@ -1960,7 +1960,7 @@ namespace Dalbevan.Classes
         {
             Initialize(xml);
 
-            if (conf.EECPSettings.ApplicationType != ApplicationType.TerminalSynchroMenu)
+            if (conf.EECPSettings.ApplicationType != ApplicationType.Order)
                 return;
 
             Login();
@@ -2002,7 +2002,7 @@ namespace Dalbevan.Classes
 
             // A terminal that has no web synchronization gets a synthetic state: count 0, status
             // code "1", and the current time. Nothing is read from the device.
-            if (conf.EECPSettings.ApplicationType != ApplicationType.TerminalSynchroMenu || !conf.EECPSettings.WebSynchronization)
+            if (conf.EECPSettings.ApplicationType != ApplicationType.Order || !conf.EECPSettings.WebSynchronization)
             {
                 state = new SynchronisationState(0);
                 state.Count = 0;

@@ -153,12 +153,12 @@ namespace Dalbevan.Classes
             else
             {
                 // A norm record adds the group right-aligned in 3 characters, so 5 gives "  5".
-                // Then comes the price times 100 in 6 characters, or 6 spaces when the price is
+                // Then comes the price in whole cents in 6 characters, or 6 spaces when the price is
                 // zero.
                 if (price == 0)
                     message += groupId.ToString().PadLeft(3).Substring(0, 3) + "".PadRight(6);
                 else
-                    message += groupId.ToString().PadLeft(3).Substring(0, 3) + (price * 100).ToString().PadLeft(6);
+                    message += groupId.ToString().PadLeft(3).Substring(0, 3) + ((int)Math.Round(price * 100)).ToString().PadLeft(6);
             }
             return message;
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Dalbevan.Classes.Galroto;
 
 namespace Dalbevan.Classes
 {
