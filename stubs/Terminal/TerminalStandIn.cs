@@ -109,9 +109,8 @@ namespace Terminal
                 terminal.Version = int.Parse(args[4]);
             }
             terminal.Start();
-            Console.WriteLine("Terminal stand-in listening on 127.0.0.1:" + terminal.Port + ". Enter ends it.");
-            Console.ReadLine();
-            terminal.Stop();
+            Console.WriteLine("Terminal stand-in listening on 127.0.0.1:" + terminal.Port + ". Ctrl+C ends it.");
+            Thread.Sleep(Timeout.Infinite);
         }
 
         private static List<string> ReadRecords(string file)
