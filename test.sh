@@ -3,7 +3,7 @@
 set -uo pipefail
 cd "$(dirname "$0")"
 dotnet build Canteen.slnx -nologo -v q || exit 1
-runner=~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+runner=${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 export MONO_IOMAP=all
 status=0; passed=0; failed=0
 for t in Comm Dalbevan Belsavo; do
