@@ -1,5 +1,6 @@
 // Example host program: does what a canteen program does with Kelp.Eat.Belsavo.Embedded, one sync with the
-// web canteen's service. Run: BelsavoSync.exe <serviceUrl> <login> <password>
+// web canteen's service: sends a user and an order, reads them back, then the orders diners placed on the web.
+// Run: BelsavoSync.exe <serviceUrl> <login> <password>
 using System;
 using System.Globalization;
 using System.Text;
@@ -51,10 +52,15 @@ namespace BelsavoSync
                 {
                     Console.WriteLine("User {0}: {1} {2}, active {3}", u.ExtId, u.Name, u.Surname, u.Active);
                 }
+                embedded.GetOrders3(7, false);
+                foreach (Order o in embedded.Orders)
+                {
+                    Console.WriteLine("Order {0} read back: user {1}, kind {2}, {3:d}, quantity {4}, {5}", o.ExtId, o.ExtUserId, o.ExtKindId, o.Day, o.Quantity, o.Status);
+                }
                 embedded.GetOrders7(true);
                 foreach (Order o in embedded.Orders)
                 {
-                    Console.WriteLine("Changed order {0}: user {1}, kind {2}, {3:d}, quantity {4}", o.ExtId, o.ExtUserId, o.ExtKindId, o.Day, o.Quantity);
+                    Console.WriteLine("Changed order on the web: user {0}, kind {1}, {2:d}, quantity {3}, {4}", o.ExtUserId, o.ExtKindId, o.Day, o.Quantity, o.Status);
                 }
                 embedded.GetSettings();
                 Console.WriteLine("Settings: ident '{0}', logic ident '{1}', active {2}",

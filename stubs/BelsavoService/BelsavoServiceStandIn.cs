@@ -1,10 +1,14 @@
 // Stands in for the web canteen's SOAP service (BelsavoService.asmx): SOAP 1.1 document/literal on 127.0.0.1
 // through HttpListener, path /BelsavoService.asmx. It keeps per company the XML items it is sent (users, orders,
-// menu, ...) and answers the Get calls from them, filtered by the ids, dates and changed flags given. A company is
-// found by the login and password of the call's Ident (those of its record); FreeRegistration registers one.
-// Start: BelsavoService.exe [port=50033] [login password]   (login and password register a company at start)
+// menu, ...) as Loaded, as the service's data layer saves them, and answers the Get calls from them, filtered by the
+// ids, dates and changed flags given. Changed orders are those diners place on the web: AddWebOrder keeps them as New.
+// A company is found by the login and password of the call's Ident (those of its record); FreeRegistration registers one.
+// Start: BelsavoService.exe [port=50033] [login password [webOrdersFile]]   (login and password register a company at
+// start; the file holds its web orders, one a line: user ext id, day (yyyy-MM-dd), kind ext id, quantity)
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -75,6 +79,21 @@ namespace BelsavoService
             }
         }
 
+        /// <summary>Keeps an order a diner placed on the web canteen, as New: "extUserId yyyy-MM-dd extKindId quantity".</summary>
+        public void AddWebOrder(string login, string line)
+        {
+            XNamespace o = Schemas + "Order";
+            string[] fields = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+            DateTime day = DateTime.ParseExact(fields[1], "yyyy-MM-dd", CultureInfo.InvariantCulture);
+            lock (sync)
+            {
+                Items(accounts.First(a => Value(a.Company, "Login") == login), "Orders").Add(new XElement(Ns + "Order",
+                    new XElement(o + "Day", XmlConvert.ToString(day, XmlDateTimeSerializationMode.Unspecified)), new XElement(o + "Status", "New"),
+                    new XElement(o + "ExtUserId", int.Parse(fields[0])), new XElement(o + "ExtKindId", int.Parse(fields[2])),
+                    new XElement(o + "Quantity", int.Parse(fields[3]))));
+            }
+        }
+
         /// <summary>What a company keeps: the items of a kind ("Users", "Kinds", ...), or its record for "Company".</summary>
         public List<XElement> Kept(string login, string kind)
         {
@@ -91,6 +110,13 @@ namespace BelsavoService
             if (args.Length > 2)
             {
                 service.AddAccount(args[1], args[2]);
+            }
+            if (args.Length > 3)
+            {
+                foreach (string line in File.ReadAllLines(args[3]).Where(l => l.Trim() != ""))
+                {
+                    service.AddWebOrder(args[1], line);
+                }
             }
             Console.WriteLine("Belsavo service stand-in at " + service.Url + ". Ctrl+C ends it.");
             Thread.Sleep(Timeout.Infinite);
@@ -224,8 +250,8 @@ namespace BelsavoService
             return company;
         }
 
-        /// <summary>Adds or replaces the items sent, by ExtId (by type for order limits, by all values for history);
-        /// status Delete removes, Ignore skips; onlyStatus changes the status of items already kept.</summary>
+        /// <summary>Adds or replaces the items sent, by ExtId (by type for order limits, by all values for history), kept
+        /// as Loaded; status Delete removes, Ignore skips; onlyStatus sets only the status of items already kept.</summary>
         private static void Store(List<XElement> kept, IEnumerable<XElement> sent, bool onlyStatus)
         {
             foreach (XElement item in sent)
@@ -236,7 +262,7 @@ namespace BelsavoService
                 {
                     if (old != null)
                     {
-                        Set(old, "Status", status);
+                        Set(old, "Status", "Loaded");
                     }
                     continue;
                 }
@@ -247,12 +273,18 @@ namespace BelsavoService
                 kept.Remove(old);
                 if (status != "Delete")
                 {
-                    kept.Add(new XElement(item));
+                    XElement stored = new XElement(item);
+                    if (Child(stored, "Status") != null)
+                    {
+                        Set(stored, "Status", "Loaded");
+                    }
+                    kept.Add(stored);
                 }
             }
         }
 
-        /// <summary>An int filters by the id field, true keeps the changed items, two dates bound the Day.</summary>
+        /// <summary>An int filters by the id field, true keeps the changed items and false the Loaded ones, two dates
+        /// bound the Day's date part, both days included.</summary>
         private static IEnumerable<XElement> Filter(IEnumerable<XElement> items, string idField, IEnumerable<XElement> args)
         {
             bool from = true;
@@ -264,15 +296,16 @@ namespace BelsavoService
                 {
                     items = items.Where(i => Value(i, idField) == value);
                 }
-                else if (value == "true")
+                else if (value == "true" || value == "false")
                 {
-                    items = items.Where(Changed);
+                    bool changed = value == "true";
+                    items = items.Where(i => Changed(i) == changed);
                 }
-                else if (value != "false")
+                else
                 {
-                    DateTime date = Date(value);
+                    DateTime date = Date(value).Date;
                     bool lower = from;
-                    items = items.Where(i => lower ? Date(Value(i, "Day")) >= date : Date(Value(i, "Day")) <= date);
+                    items = items.Where(i => lower ? Date(Value(i, "Day")).Date >= date : Date(Value(i, "Day")).Date <= date);
                     from = false;
                 }
             }
@@ -281,8 +314,7 @@ namespace BelsavoService
 
         private static bool Changed(XElement item)
         {
-            string status = Value(item, "Status");
-            return status == "New" || status == "Changed" || status == "Add";
+            return Value(item, "Status") != "Loaded";
         }
 
         private static string Key(XElement item)

@@ -54,50 +54,52 @@ namespace Belsavo.Tests
                 e.AddViewer(new Viewer { ExtId = i, Name = "V" + i, Status = status });
                 e.AddHistory(new History { ExtUserId = i, Day = d.AddDays(i) });
             }
-            e.AddOrder(new Order { ExtId = 1, ExtUserId = 7, Day = d, Status = StatusCode.Loaded });
-            e.AddOrder(new Order { ExtId = 2, ExtUserId = 7, Day = d.AddDays(2), Status = StatusCode.New });
-            e.AddOrder(new Order { ExtId = 3, ExtUserId = 8, Day = d.AddDays(2), Status = StatusCode.Changed });
+            // the host's orders are kept as Loaded whatever their status; the web's own stay New (quantity tells them apart)
+            e.AddOrder(new Order { ExtId = 1, ExtUserId = 7, Day = d, Quantity = 1, Status = StatusCode.Loaded });
+            e.AddOrder(new Order { ExtId = 2, ExtUserId = 7, Day = d.AddDays(2), Quantity = 2, Status = StatusCode.New });
             e.SetUsers();
             e.SetViewers();
             e.SetHistory();
             e.SetOrders();
+            Service.AddWebOrder(e.Ident.Login, "7 2024-05-15 1 3");
+            Service.AddWebOrder(e.Ident.Login, "8 2024-05-15 1 4");
 
             e.GetUsers1();
             Assert.Equal("1,2", string.Join(",", e.Users.Select(u => u.ExtId)));
             e.GetUsers2(2);
             Assert.Equal("U2", e.Users.Single().Name);
-            e.GetUsers3(1, true);
-            Assert.Empty(e.Users);
-            e.GetUsers4(true);
+            e.GetUsers3(2, false);
             Assert.Equal("U2", e.Users.Single().Name);
+            e.GetUsers4(true);
+            Assert.Empty(e.Users);
             e.GetViewers1();
             Assert.Equal("V1,V2", string.Join(",", e.Viewers.Select(v => v.Name)));
             e.GetViewers2(1);
             Assert.Equal("V1", e.Viewers.Single().Name);
             e.GetViewers3(2, true);
-            Assert.Equal("V2", e.Viewers.Single().Name);
-            e.GetViewers4(true);
-            Assert.Equal("V2", e.Viewers.Single().Name);
+            Assert.Empty(e.Viewers);
+            e.GetViewers4(false);
+            Assert.Equal("V1,V2", string.Join(",", e.Viewers.Select(v => v.Name)));
             e.GetHistory1();
             Assert.Equal(2, e.History.Count);
-            e.GetHistory2(d.AddDays(2), d.AddDays(3));
+            e.GetHistory2(d.AddDays(2.5), d.AddDays(3));
             Assert.Equal(2, e.History.Single().ExtUserId);
 
-            Func<string> orders = () => string.Join(",", e.Orders.Select(o => o.ExtId));
+            Func<string> orders = () => string.Join(",", e.Orders.Select(o => o.Quantity));
             e.GetOrders1(7);
-            Assert.Equal("1,2", orders());
-            e.GetOrders2(7, d.AddDays(1), d.AddDays(3));
-            Assert.Equal("2", orders());
+            Assert.Equal("1,2,3", orders());
+            e.GetOrders2(7, d.AddDays(1), d.AddDays(2));
+            Assert.Equal("2,3", orders());
             e.GetOrders3(7, true);
-            Assert.Equal("2", orders());
+            Assert.Equal("3", orders());
             e.GetOrders4(8, true, d, d.AddDays(1));
             Assert.Equal("", orders());
-            e.GetOrders5(d, d.AddDays(1));
+            e.GetOrders5(d.AddHours(12), d.AddDays(1));
             Assert.Equal("1", orders());
             e.GetOrders6(true, d, d.AddDays(2));
-            Assert.Equal("2,3", orders());
+            Assert.Equal("3,4", orders());
             e.GetOrders7(false);
-            Assert.Equal("1,2,3", orders());
+            Assert.Equal("1,2", orders());
             e.GetDataChanges1();
             Assert.Equal(2, e.DataChanges.ChangedOrdersCount);
         }
@@ -114,8 +116,9 @@ namespace Belsavo.Tests
             e.SetUsers();
             e.SetOrders();
             e.GetUsers1();
+            user.Status = order.Status = StatusCode.Loaded;
             Assert.Equal(Xml(user), Xml(e.Users.Single()));
-            e.GetOrders7(true);
+            e.GetOrders1(3);
             Assert.Equal(Xml(order), Xml(e.Orders.Single()));
 
             Company company = e.Company;
@@ -189,11 +192,12 @@ namespace Belsavo.Tests
         }
 
         [Fact]
-        public void ReminderReportsChangedOrdersUntilStopped()
+        public void ReminderReportsWebOrdersUntilStopped()
         {
             Embedded e = Registered();
             e.AddOrder(new Order { ExtId = 1, ExtUserId = 1, Day = DateTime.Today, Status = StatusCode.New });
             e.SetOrders();
+            Service.AddWebOrder(e.Ident.Login, "1 2024-05-16 1 1");
             List<string> reminds = new List<string>();
             e.StartReminder(100);
             e.Reminder.Remind += message => { lock (reminds) reminds.Add(message); };
