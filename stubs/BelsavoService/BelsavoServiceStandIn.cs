@@ -217,7 +217,8 @@ namespace BelsavoService
             }
             else if (method.StartsWith("Set"))
             {
-                Store(Items(account, method.Substring(3)), args[1].Elements(), args.Count > 2 && args[2].Value == "true");
+                string kind = method.Substring(3);
+                Store(Items(account, kind), kind, args[1].Elements(), args.Count > 2 && args[2].Value == "true");
                 return response;
             }
             else if (method.StartsWith("Get"))
@@ -250,14 +251,14 @@ namespace BelsavoService
             return company;
         }
 
-        /// <summary>Adds or replaces the items sent, by ExtId (by type for order limits, by all values for history), kept
-        /// as Loaded; status Delete removes, Ignore skips; onlyStatus sets only the status of items already kept.</summary>
-        private static void Store(List<XElement> kept, IEnumerable<XElement> sent, bool onlyStatus)
+        /// <summary>Adds or replaces the items sent, by Key, kept as Loaded; status Delete removes, Ignore skips;
+        /// onlyStatus sets only the status of items already kept.</summary>
+        private static void Store(List<XElement> kept, string kind, IEnumerable<XElement> sent, bool onlyStatus)
         {
             foreach (XElement item in sent)
             {
                 string status = Value(item, "Status");
-                XElement old = kept.FirstOrDefault(k => Key(k) == Key(item));
+                XElement old = kept.FirstOrDefault(k => Key(kind, k) == Key(kind, item));
                 if (onlyStatus)
                 {
                     if (old != null)
@@ -317,8 +318,15 @@ namespace BelsavoService
             return Value(item, "Status") != "Loaded";
         }
 
-        private static string Key(XElement item)
+        /// <summary>Orders by user, kind, menu number and day, as the service's Order.SaveEat matches them (a missing
+        /// id is 0); the others by ExtId, order limits by type, history by all values.</summary>
+        private static string Key(string kind, XElement item)
         {
+            if (kind == "Orders")
+            {
+                return string.Join("|", new[] { "ExtUserId", "ExtKindId", "MenuNo" }.Select(n => Value(item, n) == "" ? "0" : Value(item, n)))
+                    + "|" + Date(Value(item, "Day")).Ticks;
+            }
             XElement key = Child(item, "ExtId") ?? Child(item, "OrderLimitType");
             return key != null ? key.Value
                 : string.Join("|", item.Elements().Where(e => e.Name.LocalName != "Status").Select(e => e.Value));

@@ -102,6 +102,17 @@ namespace Belsavo.Tests
             Assert.Equal("1,2", orders());
             e.GetDataChanges1();
             Assert.Equal(2, e.DataChanges.ChangedOrdersCount);
+            // the web orders taken and sent back as Loaded match the kept ones by user, kind, menu number and day
+            e.GetOrders7(true);
+            foreach (Order o in e.Orders)
+            {
+                o.Status = StatusCode.Loaded;
+            }
+            e.SetOrders();
+            e.GetDataChanges1();
+            Assert.Equal(0, e.DataChanges.ChangedOrdersCount);
+            e.GetOrders7(false);
+            Assert.Equal("1,2,3,4", orders());
         }
 
         [Fact]
