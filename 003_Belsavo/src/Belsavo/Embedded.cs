@@ -108,6 +108,7 @@ namespace Belsavo
       }
       catch (Exception)
       {
+        throw;
       }
     }
     [ComUnregisterFunction]
@@ -121,7 +122,8 @@ namespace Belsavo
         Microsoft.Win32.RegistryKey k = Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(sb.ToString(), true);
         k.DeleteSubKey("Control", false);
         Microsoft.Win32.RegistryKey inprocServer32 = k.OpenSubKey("InprocServer32", true);
-        k.DeleteSubKey("CodeBase", false);
+        inprocServer32.DeleteValue("CodeBase", false);
+        inprocServer32.Close();
         k.Close();
       }
       catch (Exception)
@@ -2258,7 +2260,10 @@ namespace Belsavo
                  name, new System.Text.UTF8Encoding(false));
           string sXml = sr.ReadToEnd();
           sr.Close();
-          LoadFromXml(sXml, ident.Login, ident.PasswordBase, (service != null) ? service.Url : "");
+          if (ident == null)
+            LoadFromXml(sXml, (service != null) ? service.Url : "");
+          else
+            LoadFromXml(sXml, ident.Login, ident.PasswordBase, (service != null) ? service.Url : "");
           return true;
         }
         else
