@@ -23,11 +23,16 @@ namespace Evlarix.Business.Services
     public DataSetEmptyException(string message, string cmdStr) : base(message) { Command = cmdStr; }
     /// <summary>
     /// The serialization constructor hands info and context to the base Exception to rebuild its
-    /// state.
+    /// state, and restores Command.
     /// </summary>
     protected DataSetEmptyException(SerializationInfo info, StreamingContext context)
       : base(info, context)
-    { }
+    { cmd = info.GetString("Command"); }
+    public override void GetObjectData(SerializationInfo info, StreamingContext context)
+    {
+      base.GetObjectData(info, context);
+      info.AddValue("Command", cmd);
+    }
     public string Command
     {
       get { return cmd; }
