@@ -221,7 +221,7 @@ namespace Belsavo.Tests
             e.StopReminder();
             Thread.Sleep(600);
             int seen = Count(reminds);
-            Reminder.Ars.Set();
+            e.Reminder.Ars.Set();
             Thread.Sleep(600);
             Assert.Equal(seen, Count(reminds));
         }

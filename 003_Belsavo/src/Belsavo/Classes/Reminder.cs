@@ -55,7 +55,7 @@ namespace Belsavo.Classes
 		/// <summary>
 		/// signál pre spustenie kontroly v kontrolnom vlákne
 		/// </summary>
-		private static AutoResetEvent ars = new AutoResetEvent( false );
+		private AutoResetEvent ars = new AutoResetEvent( false );
 
 		/// <summary>
 		/// delegát pre oznámenie zmeny stavu objednávok na serveri
@@ -100,7 +100,8 @@ namespace Belsavo.Classes
 		/// <summary>
 		/// Signál pre spustenie kontroly v kontrolnom vlákne
 		/// </summary>
-		public static AutoResetEvent Ars
+		[ComVisible( false )]
+		public AutoResetEvent Ars
 		{
 			get { return ars; }
 			set { ars = value; }
@@ -242,8 +243,7 @@ namespace Belsavo.Classes
 			// several Set calls before WaitOne yield one check.
 			do
 			{
-				// ars is static, so every Reminder in the process shares one signal and any of
-				// them can wake this loop.
+				// ars belongs to this Reminder, so only its own timer and RunNow wake this loop.
 				ars.WaitOne();
 
 				try
@@ -285,7 +285,7 @@ namespace Belsavo.Classes
 					// A successful check clears the earlier error, so ControlState reports only
 					// the latest outcome.
 					LastException = null;
-					notifiIcon.Icon = Resource1.Reminder;
+					lock( notifiIcon ) notifiIcon.Icon = UserPauseControl ? Resource1.ReminderDisabled : Resource1.Reminder;
 				}
 				catch( Exception exc )
 				{
@@ -297,7 +297,7 @@ namespace Belsavo.Classes
 					notifiIcon.ShowBalloonTip( 10, "Webová jedáleň", "Nie je možné zistiť stav objednávok: " + exc.Message, ToolTipIcon.Warning );
 
 					// The error icon stays until the next successful check or a pause toggle.
-					notifiIcon.Icon = Resource1.ReminderError;
+					lock( notifiIcon ) notifiIcon.Icon = UserPauseControl ? Resource1.ReminderDisabled : Resource1.ReminderError;
 				}
 
 			} while( true );
@@ -316,7 +316,7 @@ namespace Belsavo.Classes
 			pauseToolStripItem.Image = UserPauseControl ? Resource1.Reminder.ToBitmap() : Resource1.ReminderDisabled.ToBitmap();
 
 			// Resuming resets the icon to normal even if the last check failed.
-			notifiIcon.Icon = UserPauseControl ? Resource1.ReminderDisabled : Resource1.Reminder;
+			lock( notifiIcon ) notifiIcon.Icon = UserPauseControl ? Resource1.ReminderDisabled : Resource1.Reminder;
 		}
 
 		/// <summary>
