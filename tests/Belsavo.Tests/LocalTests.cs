@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Reflection;
 using System.Threading;
 using Belsavo;
 using Belsavo.Classes;
@@ -85,6 +86,16 @@ namespace Belsavo.Tests
             Assert.False(e.VerifiFile(altered, false));
 
             Assert.Throws<BelsavoException>(() => e.SaveToXml(true));
+        }
+
+        [Fact]
+        public void UserGroupsConvertedFromTheServiceCarryTheCompanyTheyAreSavedUnder()
+        {
+            BelsavoService.UserGroup[] sent = { new BelsavoService.UserGroup { ExtUserId = 7, ExtGroupId = 3 } };
+            UserGroupCollection groups = (UserGroupCollection)typeof(UserGroupCollection)
+                .GetMethod("ConvertFromServiceObject", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { sent, 5 });
+            Assert.Equal(7, groups[0].ExtUserId);
+            Assert.Equal(5, groups[0].CompanyId);
         }
     }
 }

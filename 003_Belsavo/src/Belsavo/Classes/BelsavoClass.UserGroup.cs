@@ -29,7 +29,7 @@ namespace Belsavo.Classes
 		}
 		public UserGroupCollection(UserGroup[] array, int companyId) : base(array)
 		{
-			this.companyId = companyId;
+			this.CompanyId = companyId;
 		}
 
 		public int CompanyId
@@ -170,7 +170,7 @@ namespace Belsavo.Classes
 		internal static UserGroupCollection ConvertFromServiceObject(BelsavoService.UserGroup[] obj, int companyId)
 		{
 			// The company id is not part of the service object, so the caller supplies it and it
-			// is stored on the collection.
+			// is stored on the collection and its items.
 			return new UserGroupCollection((UserGroup[])Embedded.ChangeTypeObject(obj.GetType(), typeof(UserGroup[]),obj), companyId);
 		}
 
@@ -698,8 +698,8 @@ namespace Belsavo.Classes
 		public void Delete(Connection con)
 		{
 			string sql = "delete from users_join_groups " ;
-			// groupId must always be known. userId may be 0 only in external mode.
-			if(groupId == 0 || (userId ==0 && !this.SaveWithExternId))
+			// Internal mode needs both internal ids. External mode may resolve them by external id.
+			if((groupId == 0 || userId ==0) && !this.SaveWithExternId)
 			{
 				throw new Exception("Väzbu užívateľa a skupiny nie je možné vymazať (problémom je pravdepodobne zle načítané ID dokladu).");
 			}
