@@ -121,10 +121,10 @@ namespace Belsavo.Classes
             // An "and" is added only when the fragment lacks one; the check is a plain substring
             // search, so any fragment that contains the letters "and" anywhere, for example inside
             // a column name, is left without it.
-            if (!string.IsNullOrEmpty(whereStatement) && (whereStatement.IndexOf("and") < 0))
+            if (!string.IsNullOrWhiteSpace(whereStatement) && (whereStatement.IndexOf("and") < 0))
             {
-                // Example: " company_id = 5" becomes " and  company_id = 5". A blank " " becomes "
-                // and  " too, which leaves the SQL with a dangling "and".
+                // Example: " company_id = 5" becomes " and  company_id = 5". A blank " " is left
+                // as it is.
                 whereStatement = " and " + whereStatement;
             }
             // Each result row holds one company and the number of its orders whose status is not

@@ -111,7 +111,8 @@ namespace Belsavo.Classes
                 Evlarix.Business.Services.Connection.GetNewConnection();
                 MenuCollection menu = GetMenuCollection(companyId, days);
                 foreach (Menu me in menu)
-                    me.Status = StatusCode.Delete;
+                    if (Array.Exists(days, day => day.Date == me.Day.Date))
+                        me.Status = StatusCode.Delete;
 
                 ResultCollection results = DatabaseService.SaveCollection(menu);
                 foreach (Result result in results)

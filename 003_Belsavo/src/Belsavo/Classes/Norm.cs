@@ -445,8 +445,8 @@ namespace Belsavo.Classes
 					new SqlParameter("@kind_id", KindId == 0 ? DBNull.Value : (object)KindId),
 					new SqlParameter("@group_id", GroupId == 0 ? DBNull.Value : (object)GroupId),
 					new SqlParameter("@ext_id", ExtId == 0 ? DBNull.Value : (object)ExtId),
-					new SqlParameter("@date_from", DateFrom),
-					new SqlParameter("@date_to", DateTo),
+					new SqlParameter("@date_from", DateFrom == DateTime.MinValue ? DBNull.Value : (object)DateFrom),
+					new SqlParameter("@date_to", DateTo == DateTime.MinValue ? DBNull.Value : (object)DateTo),
 					new SqlParameter("@company_id", CompanyId),
 					new SqlParameter("@active", Active),
 					new SqlParameter("@price", Price),
@@ -508,9 +508,9 @@ namespace Belsavo.Classes
 			{
 				if(ExtId != 0)
 				{
-					// This matches ext_id for any kind of the company's first kind row, not by the
-					// norm's kind or group.
-					cmdStr = cmdStr + " where ext_id = @ext_id and kind_id in (select top 1 kind_id from kinds where company_id = @company_id ) ";
+					// This matches ext_id for any kind of the company, not by the norm's kind or
+					// group.
+					cmdStr = cmdStr + " where ext_id = @ext_id and kind_id in (select kind_id from kinds where company_id = @company_id ) ";
 				}
 				else
 				{

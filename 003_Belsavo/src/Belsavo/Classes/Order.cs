@@ -650,16 +650,18 @@ namespace Belsavo.Classes
 		{
 			string sql = "delete from orders ";
 
-			// The filters are tried in order of precedence: internal Id first, then kind and user
-			// when internal ids are in use, then ExtId, then ExtUserId with a null ext_id. When
-			// none apply, nothing is deleted and Status is left unchanged.
+			// The filters are tried in order of precedence: internal Id first, then kind, user,
+			// menu number and day when internal ids are in use, then ExtId, then ExtUserId with a
+			// null ext_id, the kind, menu number and day. When none apply, nothing is deleted and
+			// Status is left unchanged.
 			if(id != 0) sql+=" where order_id = @order_id";
-			else if(!this.SaveWithExternId) sql+=" where kind_id = @kind_id and user_id = @user_id";
+			else if(!this.SaveWithExternId) sql+=" where kind_id = @kind_id and user_id = @user_id and menu_no = @menu_no and [day] = @day";
 				// alternatívy
 			else if(ExtId != 0) sql+=" where ext_id = @ext_id and user_id in (select user_id from users where company_id = @company_id)";
 			else if(ExtId == 0 && ExtUserId != 0) sql+=
 					" where ext_id "+ ( ExtId == 0 ? "is null" : "= @ext_id" )+
-					" and user_id in (select top 1 user_id from users where company_id = @company_id and ext_id "+ ( ExtUserId == 0 ? "is null" : "=@ext_user_id" ) +") ";//iba ext má nejaký význam
+					" and user_id in (select top 1 user_id from users where company_id = @company_id and ext_id "+ ( ExtUserId == 0 ? "is null" : "=@ext_user_id" ) +") "+//iba ext má nejaký význam
+					" and kind_id in (select top 1 kind_id from kinds where company_id = @company_id and ext_id "+ ( ExtKindId == 0 ? "is null" : "=@ext_kind_id" ) +") and menu_no = @menu_no and [day] = @day";
             else
                 return;
 
@@ -670,6 +672,10 @@ namespace Belsavo.Classes
 			sqlC.Parameters.AddWithValue("@ext_id", ExtId);
 			sqlC.Parameters.AddWithValue("@company_id", CompanyId);
 			sqlC.Parameters.AddWithValue("@ext_user_id", ExtUserId);
+			sqlC.Parameters.AddWithValue("@ext_kind_id", ExtKindId);
+			sqlC.Parameters.AddWithValue("@menu_no", MenuNo);
+			// An unset day goes as NULL, so the branches that do not match on the day still run.
+			sqlC.Parameters.AddWithValue("@day", Day == DateTime.MinValue ? (object)DBNull.Value : Day);
 
 			// Zero affected rows is only traced, not thrown, so deleting an order that is already
 			// gone succeeds.
