@@ -344,12 +344,13 @@ namespace Belsavo.Classes
             }
 
             // Every parameter is always attached even if the chosen statement does not use it; a
-            // zero ExtId, UserId or ExtUserId and a null nullable price are sent as database null.
+            // zero ExtId, UserId or ExtUserId, a null PaperNo and a null nullable price are sent as
+            // database null.
             SqlParameter[] collection = new SqlParameter[] 
             {
                 new SqlParameter("@text"	    ,(object)Text		?? System.DBNull.Value),
                 new SqlParameter("@ext_id"	    ,ExtId	== 0    ? System.DBNull.Value : (object)ExtId),
-				new SqlParameter("@paper_no"	,(object)PaperNo		),
+				new SqlParameter("@paper_no"	,(object)PaperNo		?? System.DBNull.Value),
                 new SqlParameter("@system_type"	,(object)(int)PaperType	),
 				new SqlParameter("@user_id"		,UserId == 0		? System.DBNull.Value : (object)UserId),
                 new SqlParameter("@price"		,(object)Price		),
@@ -367,10 +368,9 @@ namespace Belsavo.Classes
 
             SqlCommand cmd = new SqlCommand(statement, con.SqlConnection, con.Transaction);
             cmd.Parameters.AddRange(collection);
-            // An update that matched no rows becomes an insert, so a Changed document missing from
-            // the database is created. An insert matches no rows only if nothing was inserted, and
-            // then the same insert runs a second time.
-            if (cmd.ExecuteNonQuery() == 0)
+            // A new document goes straight to the insert below, and an update that matched no rows
+            // becomes that insert, so a Changed document missing from the database is created.
+            if (Status == StatusCode.New || cmd.ExecuteNonQuery() == 0)
             {
                 cmd.CommandText = insertStatement;
                 // The insert statements return the new paper_id through OUTPUT INSERTED, which

@@ -7,6 +7,8 @@ using System.Data;
 
 using System.Data.SqlClient;
 
+using System.Globalization;
+
 using System.Runtime.CompilerServices;
 
 using System.Runtime.InteropServices;
@@ -153,7 +155,7 @@ namespace Belsavo.Classes
 		[ComVisible(false)]
 		public static SpecialDayCollection GetSpecialDayCollection(int companyId, DateTime from, DateTime to)
 		{
-			return GetSpecialDayCollection(companyId, " where  day >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss") + "' and day <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss") + "'");
+			return GetSpecialDayCollection(companyId, " where  day >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "' and day <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "'");
 		}
 
 
@@ -746,8 +748,10 @@ namespace Belsavo.Classes
 			string sql = "delete from special_days ";
 			if (id != 0)
 				sql += " where day_id =" + Id;
+			else if (ExtId == 0)
+				throw new Exception("Špeciálny deň nie je možné vymazať. Nie sú dodané potrebné informácie, podľa ktorých by bol deň identifikovaný.");
 			else
-				sql += " where company_id =  " + CompanyId + " and ext_id " + (ExtId == 0 ? "is null" : "=" + ExtId);
+				sql += " where company_id =  " + CompanyId + " and ext_id =" + ExtId;
 
 
 			System.Data.SqlClient.SqlCommand sqlCommand = new System.Data.SqlClient.SqlCommand(sql, con.SqlConnection, con.Transaction);

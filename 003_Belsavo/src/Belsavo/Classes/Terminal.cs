@@ -80,7 +80,7 @@ namespace Belsavo.Classes
 
         /// <summary>
         /// As with Name, assigning null throws because of Trim, and an unset SerialNo is sent to
-        /// the database as a null parameter value.
+        /// the database as NULL.
         /// </summary>
         public string SerialNo
         {
@@ -257,7 +257,7 @@ namespace Belsavo.Classes
                     new SqlParameter("@company_id",CompanyId),
                     new SqlParameter("@ext_id", ExtId==0?DBNull.Value:(object)ExtId),
                     new SqlParameter("@active",Active),
-                    new SqlParameter("@serial_no",SerialNo),
+                    new SqlParameter("@serial_no",SerialNo ?? (object)DBNull.Value),
                 };
 
 

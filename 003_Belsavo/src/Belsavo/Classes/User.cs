@@ -263,7 +263,7 @@ namespace Belsavo.Classes
         {
             try
             {
-                if (userGroups == null)
+                if (userGroups != null)
                 {
                     userGroups.Clear();
                 }
@@ -428,6 +428,10 @@ namespace Belsavo.Classes
             if (Row["start_date"] != System.DBNull.Value)
             {
                 StartDate = (DateTime)Row["start_date"];
+            }
+            if (Row["deny_print_orders"] != System.DBNull.Value)
+            {
+                DenyPrintOrders = (bool)Row["deny_print_orders"];
             }
 
         }

@@ -171,10 +171,12 @@ namespace Belsavo.Classes
                     command = "update viewers_join_users set " +
                         "user_id=@user_id,viewer_id=@viewer_id ";
                     // Without the old internal IDs there is no row to target, so this throws
-                    // instead of logging.
+                    // instead of logging. A loaded link is found by the pair in its row, as
+                    // UserId and ViewerId may hold the new pair by now.
                     if (viewerId == 0 || userId == 0)
                         throw new Exception("Väzbu konta a užívateľa nie je možné uložiť (problémom je pravdepodobne zle načítané ID, prípadne nesprávne nastavený vnútorný stav).");
-                    command += " where viewer_id =" + viewerId + " and user_id = " + userId;
+                    command += row == null ? " where viewer_id =" + viewerId + " and user_id = " + userId
+                                           : " where viewer_id =" + row["viewer_id"] + " and user_id = " + row["user_id"];
                 }
                 else
                     throw new Exception("Neznámy stav objektu pri ukladaní (StatusCode=" + (int)Status + ")!");

@@ -431,10 +431,13 @@ namespace Evlarix.Business.Services
             Stopwatch sw = Stopwatch.StartNew();
             try
             {
-                // Errors for each item are returned as results, so a failed item does not roll
-                // back the items that were deleted before it.
+                // Errors for each item are returned as results; any of them rolls back the whole
+                // collection, so no part of it stays deleted.
                 results.AddRange(Delete(collection, con));
-                deleteTransaction.Commit();
+                if (results.ExistError)
+                    deleteTransaction.Rollback();
+                else
+                    deleteTransaction.Commit();
                 sw.Stop();
                 try
                 {
@@ -527,9 +530,12 @@ namespace Evlarix.Business.Services
             Stopwatch sw = Stopwatch.StartNew();
             try
             {
-                // As with SaveItem, errors caught inside Delete do not prevent the commit.
+                // Errors caught inside Delete, of the item or of its children, roll it all back.
                 results.AddRange(Delete(item, con));
-                deleteTransaction.Commit();
+                if (results.ExistError)
+                    deleteTransaction.Rollback();
+                else
+                    deleteTransaction.Commit();
                 sw.Stop();
                 Tools.TraceS.Trace.TraceTimeSpan(TraceEventType.Information, "Vymazanie objektu ukončené. Objekt: " + item.ToString(), sw.Elapsed);
             }
@@ -627,7 +633,8 @@ namespace Evlarix.Business.Services
             catch (Exception ex)
             {
                 // Cancellation from OnDeleting also ends up here and raises OnDeleteFailed. The
-                // error is recorded as a result and not rethrown.
+                // error is recorded as a result and not rethrown; DeleteCollection and DeleteItem
+                // roll back on it.
                 if (item is ItemBase)
                 {
                     DeleteFailedEventArgs sfea = new DeleteFailedEventArgs(ex);

@@ -7,11 +7,11 @@ namespace Evlarix.Business.Services
         private bool delete = false;
 
         /// <summary>
-        /// The argument is ignored, so Delete keeps its default of false unless it is set as a
-        /// named property.
+        /// The argument sets Delete.
         /// </summary>
         public NoDeleteAttribute(bool delete)
         { 
+            this.delete = delete;
         }
 
         public NoDeleteAttribute()
