@@ -440,11 +440,11 @@ namespace Belsavo.Classes
 
 			// day is compared by date at seconds precision; order_time adds ".fff", e.g.
 			// 2013-05-02T11:45:07.250.
-			strSqlDelete += " where day = '" + this.Day.Date.ToString(CultureInfo.InvariantCulture.DateTimeFormat.SortableDateTimePattern) + "'" +
+			strSqlDelete += " where day = '" + this.Day.Date.ToString(CultureInfo.InvariantCulture.DateTimeFormat.SortableDateTimePattern, CultureInfo.InvariantCulture) + "'" +
 				" and company_id = " + this.CompanyId +
 				" and quantity = " + this.Quantity +
 				" and system_type = " + this.HistoryTypeI +
-                " and order_time = '" + this.OrderTime.ToString(CultureInfo.InvariantCulture.DateTimeFormat.SortableDateTimePattern + ".fff") + "' ";
+                " and order_time = '" + this.OrderTime.ToString(CultureInfo.InvariantCulture.DateTimeFormat.SortableDateTimePattern + ".fff", CultureInfo.InvariantCulture) + "' ";
 
 			// When all three internal ids are set, they identify the row. Otherwise the external
 			// ids are used, where 0 stands for SQL NULL.

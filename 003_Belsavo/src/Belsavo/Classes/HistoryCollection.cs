@@ -128,8 +128,8 @@ namespace Belsavo.Classes
                 companyId,
                 " where company_id = " + companyId +
                 " and system_type = " + (int)HistoryType.HttpContact +
-                " and day >= '" + dateFrom.Date.ToString(CultureInfo.InvariantCulture.DateTimeFormat.SortableDateTimePattern) + "'" +
-                " and day <= '" + dateTo.Date.ToString(CultureInfo.InvariantCulture.DateTimeFormat.SortableDateTimePattern) + "'");
+                " and day >= '" + dateFrom.Date.ToString(CultureInfo.InvariantCulture.DateTimeFormat.SortableDateTimePattern, CultureInfo.InvariantCulture) + "'" +
+                " and day <= '" + dateTo.Date.ToString(CultureInfo.InvariantCulture.DateTimeFormat.SortableDateTimePattern, CultureInfo.InvariantCulture) + "'");
         }
 
 		/// <summary>
