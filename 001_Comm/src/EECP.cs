@@ -239,11 +239,15 @@ namespace Comm
             }
             else if (this.communicationType == CommunicationType.TcpIp)
             {
-                // The TCP answer is read as exactly two bytes: the digit and CR. A single Receive
-                // call may return fewer bytes than asked for, and longer answers are not drained.
-                // Either case leaves bytes in the stream that the next read will pick up.
+                // The TCP answer is read as exactly two bytes: the digit and CR. A Receive call may
+                // return fewer bytes than asked for, so it is repeated until both have come or the
+                // connection is closed. Longer answers are not drained, which leaves bytes in the
+                // stream that the next read will pick up.
                 byte[] data = new byte[2];
-                this.socClient.Receive(data);
+                for (int read = 0, received = 1; read < data.Length && received > 0; read += received)
+                {
+                    received = this.socClient.Receive(data, read, data.Length - read, SocketFlags.None);
+                }
                 // This check applies only to TCP. On serial, ReadLine already strips the CR, so a
                 // wrong delimiter shows up as a timeout rather than this exception.
                 if (data[1] != Delimiter)
@@ -326,8 +330,8 @@ namespace Comm
         private string ReadLineAnswer()
         {
             // On serial this blocks until a CR arrives or readTimeout runs out. The TCP branch has
-            // no length limit, so it keeps reading until the terminal sends CR or the receive
-            // times out.
+            // no length limit, so it keeps reading until the terminal sends CR, the receive times
+            // out or the terminal closes the connection.
             if (this.communicationType == CommunicationType.SerialPort)
             {
                 string data = this.port.ReadLine();
@@ -341,14 +345,17 @@ namespace Comm
                     // Bytes are read one at a time so that nothing past the CR is consumed. The
                     // next answer stays intact in the socket buffer.
                     byte[] buffer = new byte[1];
-                    this.socClient.Receive(buffer);
+                    // A Receive that returns 0 bytes means the terminal closed the connection, so
+                    // no CR will ever come.
+                    if (this.socClient.Receive(buffer) == 0)
+                    {
+                        throw new Exception("Zariadenie neodpovedalo správne.", new Exception("Zariadenie ukončilo spojenie. Prijaté dáta: " + data + "."));
+                    }
                     if (buffer[0] == Delimiter)
                     {
                         return data;
                     }
-                    // Each byte maps straight to a char (Latin-1 style). A Receive that returns 0
-                    // bytes, as on a closed connection, leaves buffer[0] at 0. That NUL is then
-                    // appended and the loop goes on.
+                    // Each byte maps straight to a char (Latin-1 style).
                     data += Convert.ToString((char)buffer[0]);
                 }
             }
@@ -415,9 +422,9 @@ namespace Comm
 
         public void SetTcpIpSettings(int tpcIpPort, string deviceIpAddress)
         {
-            // The value goes through Int16, so ports above 32767 throw OverflowException even
-            // though they are valid TCP ports.
-            int port = Convert.ToInt16(tpcIpPort.ToString(), 10);
+            // The value goes through UInt16, the range of TCP ports, so a port outside 0 to 65535
+            // throws OverflowException.
+            int port = Convert.ToUInt16(tpcIpPort.ToString(), 10);
             IPAddress ipAddress = IPAddress.Parse(deviceIpAddress);
             this.remoteEndPoint = new IPEndPoint(ipAddress, port);
         }
@@ -1227,10 +1234,10 @@ namespace Comm
                 // chars.
                 StreamWriter sw = new StreamWriter(file, append, Encoding.GetEncoding(1250));
 
-                //Pre zistenie zjavnej chyby pickovania dát v arduine treba poslat na socket 'SERVIS'
-                WriteData("SERVIS");
                 try
                 {
+                    //Pre zistenie zjavnej chyby pickovania dát v arduine treba poslat na socket 'SERVIS'
+                    WriteData("SERVIS");
                     int i = 1;
                     int progressCount = 0;
                     while (true)

@@ -297,7 +297,7 @@ namespace Comm
             set { applicationType = value; }
         }
 
-        [Category(CategoryBasic), Description("Ako dlho budú na displeji zobrazované správy (stravník pri odsnímaní a pod.)"), Browsable(true), DisplayName("Čas zobrazenia sprav (s)"), OrderProperty(116)]
+        [Category(CategoryBasic), Description("Ako dlho budú na displeji zobrazované správy (stravník pri odsnímaní a pod.)"), Browsable(true), DisplayName("Čas zobrazenia sprav (s)"), OrderProperty(116), SettingAa(Setting.AutoretTimeDefualt)]
         public int AutoretTimeDefualt
         {
             // Stored in tenths of a second and shown in whole seconds: the default 30 reads as 3
@@ -306,7 +306,7 @@ namespace Comm
             set { autoretTimeDefault = value * 10; }
         }
 
-        [DisplayName("Čas snímania voľneho lístka (s)"), OrderProperty(118), Description("Čas zobrazovania počtu voľných jedál. Počas tohto času je nutné sa identifikovať ak chce stravník dané jedlo na voľno."), Browsable(true), Category(CategoryBasic)]
+        [DisplayName("Čas snímania voľneho lístka (s)"), OrderProperty(118), Description("Čas zobrazovania počtu voľných jedál. Počas tohto času je nutné sa identifikovať ak chce stravník dané jedlo na voľno."), Browsable(true), Category(CategoryBasic), SettingAa(Setting.TimeforTakeFreeFood)]
         public int TimeforTakeFreeFood
         {
             // Stored in tenths of a second: the default 100 reads as 10 s.
@@ -314,14 +314,14 @@ namespace Comm
             set { timeforTakeFreeFood = value * 10; }
         }
 
-        [OrderProperty(119), Category(CategoryBasic), DisplayName("Čas zadávania kódu objednávky (s)"), Browsable(true), Description("Čas (v sekundách), počas ktorého je možné zadávať token (kód vygenerovany a vytlačený z webovej jedalne, ak si stravník zabudol kartu). Po tomto čase sa pri nečinnosti na termináli automaticky terminál prepne do pôvodného stavu výdaja jedál.")]
+        [OrderProperty(119), Category(CategoryBasic), DisplayName("Čas zadávania kódu objednávky (s)"), Browsable(true), Description("Čas (v sekundách), počas ktorého je možné zadávať token (kód vygenerovany a vytlačený z webovej jedalne, ak si stravník zabudol kartu). Po tomto čase sa pri nečinnosti na termináli automaticky terminál prepne do pôvodného stavu výdaja jedál."), SettingAa(Setting.TimeForEnterToken)]
         public int TimeForEnterToken
         {
             get { return timeForEnterToken; }
             set { timeForEnterToken = value; }
         }
 
-        [Browsable(true), DisplayName("Zobrazovať mená stravníkov"), Category(CategoryBasic), Description("Na termináli sa budú pri snímaní zobrazovať mená stravníkov."), OrderProperty(116)]
+        [Browsable(true), DisplayName("Zobrazovať mená stravníkov"), Category(CategoryBasic), Description("Na termináli sa budú pri snímaní zobrazovať mená stravníkov."), OrderProperty(116), SettingAa(Setting.ShowUserName)]
         public bool ShowUserName
         {
             get { return showUserName; }
@@ -565,14 +565,14 @@ namespace Comm
             set { functionR3NetronixNonsensibilityTime = value; }
         }
 
-        [OrderProperty(435), DisplayName("   Typ zobrazovania"), Browsable(true), Category(CategoryExtra), Description("Typ zobrazenia sprav na externom displeji.")]
+        [OrderProperty(435), DisplayName("   Typ zobrazovania"), Browsable(true), Category(CategoryExtra), Description("Typ zobrazenia sprav na externom displeji."), SettingAa(Setting.ExtBixolonShowingType)]
         public ExtDiplBixolonShowingType ExtBixolonShowingType
         {
             get { return extBixolonShowingType; }
             set { extBixolonShowingType = value; }
         }
 
-        [Category(CategoryExtra), OrderProperty(436), Browsable(true), DisplayName("      Úsporný režim"), Description("Automatické zapnutie úsporného režimu externého displeja.")]
+        [Category(CategoryExtra), OrderProperty(436), Browsable(true), DisplayName("      Úsporný režim"), Description("Automatické zapnutie úsporného režimu externého displeja."), SettingAa(Setting.ExtBixolonEconomicalModeTime)]
         public string ExtBixolonEconomicalModeTime
         {
             get { return extBixolonEconomicalModeTime; }
@@ -907,12 +907,20 @@ namespace Comm
             
         public bool Connect(int port, int baudRate)
         {
+            // Connect() builds its EECP from the link settings, so they take the given link.
+            connectionType = CommunicationType.SerialPort;
+            comPort = port;
+            this.baudRate = baudRate;
             eecp = new EECP(port, baudRate);
             return Connect();
         }
 
         public bool Connect(int tcpIpPort, string deviceIpAddress)
         {
+            // Connect() builds its EECP from the link settings, so they take the given link.
+            connectionType = CommunicationType.TcpIp;
+            ipPort = tcpIpPort;
+            ipAddress = deviceIpAddress;
             eecp = new EECP(tcpIpPort, deviceIpAddress);
             return Connect();
         }
@@ -925,10 +933,8 @@ namespace Comm
         {
             connected = InitializeEecp();
 
-            if (connected)
-            {
-                IsLogged = Login();
-            }
+            // Without a working link there is no session to be logged in to.
+            IsLogged = connected && Login();
 
             Refresh();
             if (this.propertyGrid != null) this.propertyGrid.Refresh();
@@ -940,11 +946,12 @@ namespace Comm
         {
             // A new EECP is built when there is none, when the chosen link type differs, or when
             // the link is down. If the link type is neither TCP/IP nor serial, an old EECP is
-            // kept.
+            // kept. A new EECP is a session that has not logged in yet.
             if (eecp == null
                 || eecp.CommunicationType != connectionType
                 || !eecp.Connected)
             {
+                login = false;
                 if (connectionType == CommunicationType.TcpIp) eecp = new EECP(ipPort, ipAddress);
                 else if (connectionType == CommunicationType.SerialPort) eecp = new EECP(comPort, baudRate);
             }
@@ -962,6 +969,7 @@ namespace Comm
                 || eecp.CommunicationType != connectionType
                 || !eecp.Connected)
             {
+                login = false;
                 if (connectionType == CommunicationType.TcpIp) eecp = new EECP(ipPort, ipAddress);
                 else if (connectionType == CommunicationType.SerialPort) eecp = new EECP(comPort, baudRate);
             }
@@ -1007,8 +1015,8 @@ namespace Comm
 
         private bool Login()
         {
-            // Once logged in, it never sends the password again until Disconect or Restart clears
-            // the flag.
+            // Once logged in, it never sends the password again until Disconect, Restart or a new
+            // EECP clears the flag.
             if (login) return true;
             login = eecp.Login(this.PasswordValue, true);
             if (!login)
@@ -1094,17 +1102,21 @@ namespace Comm
             dynamicAttributeManager.SetDefaultValueAttribute("AutoretTimeDefualt", this, this.propertyGrid);
             dynamicAttributeManager.SetDefaultValueAttribute("ExtBixolonShowingType", this, this.propertyGrid);
             dynamicAttributeManager.SetDefaultValueAttribute("ExtBixolonEconomicalModeTime", this, this.propertyGrid);
+            dynamicAttributeManager.SetDefaultValueAttribute("TimeforTakeFreeFood", this, this.propertyGrid);
+            dynamicAttributeManager.SetDefaultValueAttribute("TimeForEnterToken", this, this.propertyGrid);
+            dynamicAttributeManager.SetDefaultValueAttribute("ShowUserName", this, this.propertyGrid);
         }
 
         private void SendFoodKinds()
         {
-            // An empty collection leaves the terminal's meal kinds untouched. A non-empty one
-            // first deletes them all, so after a failed delete nothing is added and an exception
-            // is thrown.
-            if (this.FoodKinds.Count > 0)
+            // An empty collection, or no link at all, leaves the terminal's meal kinds untouched.
+            // A non-empty one first deletes them all, so after a failed delete nothing is added
+            // and an exception is thrown. Once all are added they are stored as the default.
+            if (this.FoodKinds.Count > 0 && (connected || (eecp != null && eecp.Connected)))
             {
                 if (this.eecp.DeleteFoodKinds())
                 {
+                    bool res = true;
                     string text;
                     foreach (FoodKind foodKind in this.FoodKinds)
                     {
@@ -1114,8 +1126,12 @@ namespace Comm
                         // still set.
                         if (text != "")
                         {
-                            this.EECP.AddConfig(text);
+                            res &= this.EECP.AddConfig(text);
                         }
+                    }
+                    if (res)
+                    {
+                        dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.DefaultValue, this, "FoodKinds", FoodKinds.Clone());
                     }
                 }
                 else
@@ -1418,14 +1434,14 @@ namespace Comm
 
             // Each relay sends its name and then its switch-on time. The i++ is on the second call
             // of each pair, so both calls of a pair use the same relay.
-            eecp.AddConfig(GetShortText(Setting.VR1Name), Tools.Text.Text.ConvertNationalToBasic(VirtualRelays[i].Name));
-            eecp.AddConfig(GetShortText(Setting.RelayTimeOpened1), (VirtualRelays[i++].Delay * 10).ToString());
-            eecp.AddConfig(GetShortText(Setting.VR2Name), Tools.Text.Text.ConvertNationalToBasic(VirtualRelays[i].Name));
-            eecp.AddConfig(GetShortText(Setting.RelayTimeOpened2), (VirtualRelays[i++].Delay * 10).ToString());
-            eecp.AddConfig(GetShortText(Setting.VR3Name), Tools.Text.Text.ConvertNationalToBasic(VirtualRelays[i].Name));
-            eecp.AddConfig(GetShortText(Setting.RelayTimeOpened3), (VirtualRelays[i++].Delay * 10).ToString());
-            eecp.AddConfig(GetShortText(Setting.VR4Name), Tools.Text.Text.ConvertNationalToBasic(VirtualRelays[i].Name));
-            eecp.AddConfig(GetShortText(Setting.RelayTimeOpened4), (VirtualRelays[i++].Delay * 10).ToString());
+            bool res = eecp.AddConfig(GetShortText(Setting.VR1Name), Tools.Text.Text.ConvertNationalToBasic(VirtualRelays[i].Name));
+            res &= eecp.AddConfig(GetShortText(Setting.RelayTimeOpened1), (VirtualRelays[i++].Delay * 10).ToString());
+            res &= eecp.AddConfig(GetShortText(Setting.VR2Name), Tools.Text.Text.ConvertNationalToBasic(VirtualRelays[i].Name));
+            res &= eecp.AddConfig(GetShortText(Setting.RelayTimeOpened2), (VirtualRelays[i++].Delay * 10).ToString());
+            res &= eecp.AddConfig(GetShortText(Setting.VR3Name), Tools.Text.Text.ConvertNationalToBasic(VirtualRelays[i].Name));
+            res &= eecp.AddConfig(GetShortText(Setting.RelayTimeOpened3), (VirtualRelays[i++].Delay * 10).ToString());
+            res &= eecp.AddConfig(GetShortText(Setting.VR4Name), Tools.Text.Text.ConvertNationalToBasic(VirtualRelays[i].Name));
+            res &= eecp.AddConfig(GetShortText(Setting.RelayTimeOpened4), (VirtualRelays[i++].Delay * 10).ToString());
                        
             // Builds a 16-character mask, four bits per virtual relay, one for each real relay in
             // order 1 to 4. With the defaults it is "1000010000100001".
@@ -1439,11 +1455,14 @@ namespace Comm
                 NeedRestart = true;
             }
 
-            eecp.AddConfig(GetShortText(Setting.VirtualRelays), config);
+            res &= eecp.AddConfig(GetShortText(Setting.VirtualRelays), config);
 
-            // set default value
-            dynamicAttributeManager.SetDefaultValueAttribute("VirtualRelays", this, propertyGrid);
-            return true;
+            if (res)
+            {
+                // set default value
+                dynamicAttributeManager.SetDefaultValueAttribute("VirtualRelays", this, propertyGrid);
+            }
+            return res;
         }
 
         #endregion
@@ -1451,8 +1470,8 @@ namespace Comm
 
         /// <summary>
         /// Sends one setting under its short command code. It does nothing when there is no link at
-        /// all and throws when login fails. The default is refreshed even when AddConfig reports
-        /// failure, so a failed value is no longer seen as changed.
+        /// all and throws when login fails. The default is refreshed only when the terminal takes
+        /// the value, so a refused value is still seen as changed.
         /// </summary>
         private void Send(Setting setting, string value, string propName)
         {
@@ -1466,10 +1485,9 @@ namespace Comm
                     if (res)
                     {
                         NeedRestart = true;
+                        // set default value
+                        dynamicAttributeManager.SetDefaultValueAttribute(propName, this, propertyGrid);
                     }
-
-                    // set default value
-                    dynamicAttributeManager.SetDefaultValueAttribute(propName, this, propertyGrid);
                 }
                 else
                 {
@@ -1484,8 +1502,8 @@ namespace Comm
         public void SendChangedProps()
         {
             // Walks every public property that has a stored default. A property is sent only when
-            // its current value differs from that default. Each send then stores the current value
-            // as the new default, so a second call sends nothing new.
+            // its current value differs from that default. Each value the terminal takes is then
+            // stored as the new default, so a second call sends nothing new.
             foreach (System.Reflection.PropertyInfo pinfo in GetType().GetProperties())
             {
                 if (this.dynamicAttributeManager.IsAttribute(Tools.ComponentModel.Design.DynamicAttributeType.DefaultValue, pinfo))

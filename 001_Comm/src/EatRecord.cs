@@ -74,9 +74,9 @@ namespace Comm
             try
             {
                 // A record is one kind char, four id chars, four date chars, two sequence chars
-                // and 62 day chars, 73 in all; the 71-character check alone would let
-                // Substring(11, 62) throw.
-                if (eatRecord.Length < 71)
+                // and 62 day chars, 73 in all; a shorter one is refused before Substring(11, 62)
+                // could throw.
+                if (eatRecord.Length < 73)
                 {
                     throw new ArgumentException("Vyčítaný parameter (záznam objednávky stravy z terminálu) je krátky (" + eatRecord.Length + " znakov): " + eatRecord, "eatRecord");
                 }

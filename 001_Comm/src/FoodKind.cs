@@ -201,13 +201,14 @@ namespace Comm
 
             for (int i = 0; i < this.Count; i++)
             {
-                if (this[i] != null || foreignFoodKindCollection != null)
+                if (this[i] != null || foreignFoodKindCollection[i] != null)
                 {
                     if (this[i] != null && foreignFoodKindCollection[i] != null)
                     {
-                        // FoodKind does not override Equals, so items compare by reference and two
-                        // separate clones are never equal.
-                        if (this[i].Equals(foreignFoodKindCollection[i]) == false)
+                        // FoodKind does not override Equals, so items compare by their values, as
+                        // a clone holds the same values in another instance.
+                        if (this[i].Id != foreignFoodKindCollection[i].Id || this[i].ButtonNo != foreignFoodKindCollection[i].ButtonNo
+                            || this[i].Text != foreignFoodKindCollection[i].Text || this[i].ActivatingTime != foreignFoodKindCollection[i].ActivatingTime)
                         {
                             return false;
                         }

@@ -41,6 +41,8 @@ namespace Terminal
         public int Version { get; set; } = 1006;
         public string Firmware { get; set; } = "2.06";
         public string SerialNumber { get; set; } = "EECP00001";
+        /// <summary>Sends the last byte of each answer (its CR) in a TCP segment of its own, as a slow link may.</summary>
+        public bool SplitAnswers { get; set; }
 
         // What the terminal holds, in the layouts the client sends and reads.
         public List<string> Users { get; } = new List<string>();
@@ -64,7 +66,7 @@ namespace Terminal
             }
             else
             {
-                // A free port below 32768: the client takes the port through Int16.
+                // A free port picked at random.
                 Random random = new Random();
                 while (listener == null)
                 {
@@ -166,7 +168,13 @@ namespace Terminal
                         answer = Answer(command, ref logged, ref restart);
                     }
                     byte[] bytes = Latin1.GetBytes(string.Concat(answer.Select(a => a + "\r")));
-                    stream.Write(bytes, 0, bytes.Length);
+                    int split = SplitAnswers ? bytes.Length - 1 : bytes.Length;
+                    stream.Write(bytes, 0, split);
+                    if (split < bytes.Length)
+                    {
+                        Thread.Sleep(200);
+                        stream.Write(bytes, split, 1);
+                    }
                     if (restart)
                     {
                         break;

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
 using Comm;
 using Terminal;
 using Xunit;
@@ -75,10 +76,14 @@ namespace Comm.Tests
             TerminalStandIn terminal = Start();
             EECP eecp = Login(terminal);
             Assert.True(eecp.SetDateTime(new DateTime(2024, 3, 5, 14, 7, 9)));
+            terminal.SplitAnswers = true;
             Assert.True(eecp.Synchronize());
             Assert.StartsWith("2403051407", eecp.GetSynchronisationState(true));
             Assert.EndsWith("     1001", eecp.GetSynchronisationState(true));
             Assert.True(eecp.Restart());
+            // The terminal has closed the connection: an answer awaited on it fails, and does not hang.
+            Task<string> closed = Task.Run(() => eecp.GetSerialNumber(true));
+            Assert.IsType<Exception>(Assert.Throws<AggregateException>(() => closed.Wait(10000)).InnerException);
             Assert.Equal(new DateTime(2024, 3, 5), terminal.Clock.Date);
             Login(terminal);
         }
@@ -217,6 +222,29 @@ namespace Comm.Tests
             Assert.Equal("01 Vecera", config("FK03"));
             Assert.True(settings.EECP.OpenVirtualRelay(12));
             Assert.Equal(new[] { 12 }, terminal.OpenedRelays);
+        }
+
+        [Fact]
+        public void ChangedSettingsSentOnceAndToAnotherTerminalConnected()
+        {
+            TerminalStandIn terminal = Start();
+            EECPSettings settings = Connect(terminal);
+            settings.SetDefaultValues();
+            settings.FoodKinds.Add(new FoodKind { Id = 3, ButtonNo = 2, Text = "Obed" });
+            settings.AutoretTimeDefualt = 5;
+            settings.TimeforTakeFreeFood = 12;
+            settings.ShowUserName = false;
+            settings.SendChangedProps();
+            Assert.Equal("ARTD=50;TTFF=120;SHUN=0;FKN2=3    Obed", string.Join(";", terminal.Config.Select(c => c.Key + "=" + c.Value)));
+            settings.NeedRestart = false;
+            settings.SendChangedProps();
+            Assert.False(settings.NeedRestart);
+
+            // Connected to another terminal, the settings log in to it before they go out.
+            TerminalStandIn other = Start();
+            Assert.True(settings.Connect(other.Port, "127.0.0.1"));
+            Assert.True(settings.SendAllSettings());
+            Assert.Equal("0", other.Config.Single(c => c.Key == "SHUN").Value);
         }
 
         [Fact]
