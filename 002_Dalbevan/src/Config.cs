@@ -31,9 +31,8 @@ namespace Dalbevan
                 {
                     if (key.Length > 9 && key.Substring(0, 9) == "FoodKinds")
                     {
-                        // The index is the single character at position 10 minus 48, so '3' gives
-                        // 3. Only that one character is read.
-                        int index = key[10]; index -= 48;
+                        // The index is the number between '[' and ']', so "FoodKinds[12]" gives 12.
+                        int index = int.Parse(key.Substring(10, key.IndexOf(']') - 10));
                         if (index >= 1 && index <= 99)
                         {
                             int i = key.IndexOf('.');

@@ -106,6 +106,20 @@ namespace Dalbevan.Tests
         }
 
         [Fact]
+        public void TwoDigitFoodKindsAndLimitsAsTheTerminalTakesThem()
+        {
+            dalbevan.Initialize(Xml(ApplicationType.Pass));
+            dalbevan.AddConfig("FoodKinds[1].Text", "Raňajky");
+            dalbevan.AddConfig("FoodKinds[12].Text", "Obed");
+            Assert.Equal("Raňajky", dalbevan.Conf.EECPSettings.FoodKinds.GetFoodKind(1).Text);
+            Assert.Equal("Obed", dalbevan.Conf.EECPSettings.FoodKinds.GetFoodKind(12).Text);
+
+            Dalbevan.Classes.FoodKind kind = new Dalbevan.Classes.FoodKind { Id = 1, ButtonNo = 1, ActivatingTime = new DateTime(2008, 8, 11, 8, 0, 0), Text = "Raňajky" };
+            Assert.Equal("FKN1=10800Ranajky", kind.GetString());
+            Assert.Throws<Exception>(() => new User().MaxFoodCount = 10);
+        }
+
+        [Fact]
         public void LoginLogoutAndRestart()
         {
             dalbevan.Initialize(Xml(ApplicationType.Pass, "wrong"));

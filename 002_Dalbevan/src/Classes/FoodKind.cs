@@ -30,10 +30,10 @@ namespace Dalbevan.Classes
             // A null Text throws here.
             if (ButtonNo >= 1 && ButtonNo <= 6 && Id >= 1 && Id <= 99 && Text.Length > 0)
             {
-                // With an activating time the text is sent as it is. Without one, four spaces take
-                // the place of HHmm and the text goes through ConvertNationalToBasic.
+                // Without an activating time, four spaces take the place of HHmm. Either way the
+                // text goes through ConvertNationalToBasic.
                 if (activatingTime != DateTime.MinValue)
-                    return "FKN" + ButtonNo.ToString() + "=" + (char)(Id + KindIdOffSet) + activatingTime.ToString("HHmm") + Text;
+                    return "FKN" + ButtonNo.ToString() + "=" + (char)(Id + KindIdOffSet) + activatingTime.ToString("HHmm") + Text.ConvertNationalToBasic();
                 else
                     return "FKN" + ButtonNo.ToString() + "=" + (char)(Id + KindIdOffSet) + "    " + Text.ConvertNationalToBasic();
             }

@@ -139,8 +139,8 @@ namespace Dalbevan.Classes
             get { return maxFoodCount; }
             set
             {
-                // The accepted range is 0 to 201.
-                if ((value < 0) || (value > 201))
+                // The accepted range is 0 to 9, one digit as sent to the terminal.
+                if ((value < 0) || (value > 9))
                     throw new Exception("Maximálny počet jedál " + value.ToString() + " stravníka " + name  + " je mimo povolený rozsah. Maximálny počet jedál musí byť z rozsahu <0;9>.");
                 maxFoodCount = value;
             }
