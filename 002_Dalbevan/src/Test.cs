@@ -432,8 +432,7 @@ namespace Dalbevan
 
         private void button5_Click(object sender, System.EventArgs e)
         {
-            // Any exception is caught and dropped, so a failed connection or login shows nothing.
-            // Service below shows the message instead.
+            // Any exception is shown in a message box, as Service below does.
             try
             {
                 Config c = dalbevan.ConvertXmlToConfig(File.Exists("hestiaconfig.xml") ? File.ReadAllText("hestiaconfig.xml") : "");
@@ -446,8 +445,9 @@ namespace Dalbevan
                 ec.Logout();
                 ec.Restart();
             }
-            catch (Exception)
+            catch (Exception E)
             {
+                MessageBox.Show(E.Message);
             }
         }
 
@@ -471,8 +471,14 @@ namespace Dalbevan
                 Config c = dalbevan.ConvertXmlToConfig(File.Exists("hestiaconfig.xml") ? File.ReadAllText("hestiaconfig.xml") : "");
                 EECP ec = new Comm.EECP(c.EECPSettings.IpPort, c.EECPSettings.IpAddress);
                 ec.Login("admin", true);
-                ec.GetTablesContent(true, "", false);
-                ec.Logout();
+                try
+                {
+                    ec.GetTablesContent(true, "", false);
+                }
+                finally
+                {
+                    ec.Logout();
+                }
             }
             catch (Exception E)
             {

@@ -126,8 +126,9 @@ namespace Dalbevan.Classes
                 regKey.DeleteSubKey("Control", false);
 
                 // Open the InProcServer32 sub key and remove the Codebase entry
-                regKey.OpenSubKey("InprocServer32", true);
-                regKey.DeleteSubKey("CodeBase", false);
+                RegistryKey inprocServerKey = regKey.OpenSubKey("InprocServer32", true);
+                inprocServerKey.DeleteValue("CodeBase", false);
+                inprocServerKey.Close();
 
                 regKey.Close();
             }
@@ -1787,20 +1788,24 @@ namespace Dalbevan.Classes
                 return;
 
             Login();
+            bool restarted = false;
             try
             {
                 SetDateTime(DateTime.Now);
                 SendMenu(true);
 
                 // For an Order terminal the menu is followed by a restart. Its
-                // successful probe already logs out, so the finally logs out only for the other
-                // type.
+                // successful probe already logs out, so the finally logs out only when no
+                // restart has finished.
                 if (conf.EECPSettings.ApplicationType == ApplicationType.Order)
+                {
                     RestartWithWait(true);
+                    restarted = true;
+                }
             }
             finally
             {
-                if (conf.EECPSettings.ApplicationType != ApplicationType.Order)
+                if (!restarted)
                     Logout();
             }
         }
@@ -2048,9 +2053,13 @@ namespace Dalbevan.Classes
             }
             catch (Exception){}
             // The progress window is closed before rethrowing so that a failure never leaves a
-            // modal-looking window open. ProgressStop itself calls ThrowEx on failure, so a
-            // failing stop recurses back into this method.
-            ProgressStop();
+            // modal-looking window open. It is closed directly, not through ProgressStop, which
+            // calls ThrowEx on failure; a failing close is ignored here.
+            try
+            {
+                ProgressBar.StopProgress();
+            }
+            catch (Exception){}
             // The static slot is shared by every instance in the process. After a failure, the
             // DalbevanException property of every instance reports the latest error, not just the
             // one that failed.
