@@ -7,11 +7,11 @@ namespace Dalbevan.Classes
     public partial class EmbeddedDalbevan
     {
         /// <summary>
-        /// Writes the exception to the trace, stamped with the time (format F) and the assembly version.
+        /// Writes the exception to the trace, stamped with the time (TimeStampFormat) and the assembly version.
         /// </summary>
         private static void WriteEx(Exception ex)
         {
-            Trace.TraceError(DateTime.Now.ToString(F) + Assembly.GetExecutingAssembly().GetName().Version.ToString() + "\n{0}", ex);
+            Trace.TraceError(DateTime.Now.ToString(TimeStampFormat) + Assembly.GetExecutingAssembly().GetName().Version.ToString() + "\n{0}", ex);
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Dalbevan.Classes
     public partial class EmbeddedDalbevan
     {
 		#region Constant
-        const string F = "yyyy-MM-dd HH:mm:ss.ffffff: ";
+        const string TimeStampFormat = "yyyy-MM-dd HH:mm:ss.ffffff: ";
         #endregion
 
 		#region DllImports
@@ -76,9 +76,9 @@ namespace Dalbevan.Classes
         private static DalbevanException dalbevanException = new DalbevanException("Neznáma chyba.");
 
 		/// <summary>
-        /// IntPtr.
+        /// Parent application handle.
         /// </summary>
-        private static IntPtr intPtr = new IntPtr(0);
+        private static IntPtr parentApplicationHandle = IntPtr.Zero;
 
 		#endregion
 
@@ -307,7 +307,7 @@ namespace Dalbevan.Classes
                 {
                     // ToInt32 on a 64-bit pointer value that does not fit in 32 bits throws
                     // OverflowException, which is reported through ThrowEx.
-                    return intPtr.ToInt32();
+                    return parentApplicationHandle.ToInt32();
                 }
                 catch (Exception ex)
                 {
@@ -319,7 +319,7 @@ namespace Dalbevan.Classes
             {
                 try
                 {
-                    intPtr = new IntPtr(value);
+                    parentApplicationHandle = new IntPtr(value);
                 }
                 catch (Exception ex)
                 {
@@ -816,9 +816,7 @@ namespace Dalbevan.Classes
                 if (String.IsNullOrEmpty(syncStateStr))
                     return null;
 
-                SynchronisationState state = SynchronisationState.GetSynchronisationState(syncStateStr, conf.EECPSettings.WebSynchronizationTolerance);
-
-                return state;
+                return SynchronisationState.GetSynchronisationState(syncStateStr, conf.EECPSettings.WebSynchronizationTolerance);
             }
             catch (Exception ex)
             {
@@ -851,9 +849,9 @@ namespace Dalbevan.Classes
                 InnerProgress.ProgressForm.ProgressText = "Čakám na zapnutie terminálu";
                 InnerProgress.ProgressForm.ProgressSet(startSeconds, "Reštartovanie terminálu");
 
-                DateTime timer2 = DateTime.Now + TimeSpan.FromSeconds(startSeconds);
+                DateTime deadline = DateTime.Now + TimeSpan.FromSeconds(startSeconds);
                 int seconds = 0;
-                int once = 1;
+                int attempt = 1;
                 bool success = false;
                 while (!success)
                 {
@@ -864,16 +862,16 @@ namespace Dalbevan.Classes
                         // remaining, seconds = Convert.ToInt32(10 + 1 - 3) = 8. Convert.ToInt32
                         // rounds half to even, so the value can reach startSeconds up to half a
                         // second before the deadline.
-                        seconds = Convert.ToInt32(startSeconds + 1 - (timer2 - DateTime.Now).TotalSeconds);
+                        seconds = Convert.ToInt32(startSeconds + 1 - (deadline - DateTime.Now).TotalSeconds);
                         InnerProgress.ProgressForm.ProgressValue = seconds;
                         // The user's close request raises ProgressCloseException. The catch below
                         // rethrows it, so a cancel stops the wait instead of being counted as a
                         // failed probe.
                         InnerProgress.CheckReguestToCloseAndThrowException();
                         if (seconds >= startSeconds - 1)
-                            InnerProgress.ProgressForm.ProgressText = "Terminál bol reštartovaný.\nTestovanie terminálu (" + once + ". pokus)...";
+                            InnerProgress.ProgressForm.ProgressText = "Terminál bol reštartovaný.\nTestovanie terminálu (" + attempt + ". pokus)...";
                         else
-                            InnerProgress.ProgressForm.ProgressText = "Terminál bol reštartovaný.\nČakanie na zapnutie terminálu (" + once + ". pokus)...";
+                            InnerProgress.ProgressForm.ProgressText = "Terminál bol reštartovaný.\nČakanie na zapnutie terminálu (" + attempt + ". pokus)...";
                         if (seconds >= startSeconds)
                         {
                             // The probe uses LoginP rather than Login, so an unreachable terminal
@@ -896,21 +894,21 @@ namespace Dalbevan.Classes
                     }
                     catch (Exception )
                     {
-                        once++;
+                        attempt++;
                         // This assignment makes the value 20 for attempt 2. Attempt 3 overrides it
                         // with 60.
                         startSeconds = 20;
-                        if (once == 2)
+                        if (attempt == 2)
                             startSeconds = 20;
-                        else if (once == 3)
+                        else if (attempt == 3)
                             startSeconds = 60;
-                        else if (once == 4)
+                        else if (attempt == 4)
                         {
                             throw new Exception("Terminál neodpovedá.");
                         }
                         // The deadline restarts from now, so each attempt waits its full window
                         // after the failed probe rather than from the original restart.
-                        timer2 = DateTime.Now + TimeSpan.FromSeconds(startSeconds);
+                        deadline = DateTime.Now + TimeSpan.FromSeconds(startSeconds);
                         InnerProgress.ProgressForm.ProgressReset();
                         InnerProgress.ProgressForm.ProgressSet(startSeconds, "Reštartovanie terminálu");
                     }
@@ -1203,9 +1201,8 @@ namespace Dalbevan.Classes
 
                 InnerProgress.ProgressForm.ProgressText = "Prepočítavanie záznamov";
                 InnerProgress.ProgressForm.ProgressReset();
-                // The progress range is the terminal's record count read before calculating. The
-                // cast truncates values above Int32.MaxValue.
-                InnerProgress.ProgressForm.ProgressSet((int)EECP.GetRecordsCount(), "Prepočítavanie záznamov");
+                // The progress range is the terminal's record count read before calculating.
+                InnerProgress.ProgressForm.ProgressSet(EECP.GetRecordsCount(), "Prepočítavanie záznamov");
                 InnerProgress.ProgressForm.ProgressAddLog("Prepočítavanie záznamov");
                 return EECP.Calculate();
             }
@@ -1286,7 +1283,7 @@ namespace Dalbevan.Classes
                     // This clears the field directly, not through the Records property. Records
                     // are numbered from 1 to count on the terminal.
                     records.Clear();
-                    int count = (int)EECP.GetRecordsCount();
+                    int count = EECP.GetRecordsCount();
 
                     InnerProgress.ProgressForm.ProgressSet(count, "Vyčítavanie záznamov");
                     InnerProgress.ProgressForm.ProgressAddLog("Vyčítavanie záznamov");
@@ -1523,7 +1520,7 @@ namespace Dalbevan.Classes
 
                 InnerProgress.ProgressForm.ProgressText = "Vyčítavanie záznamov výdajov stravy";
                 PassedRecords.Clear();
-                int count = (int)EECP.GetPassedRecordsCount();
+                int count = EECP.GetPassedRecordsCount();
 
                 InnerProgress.ProgressForm.ProgressSet(count, "Vyčítavanie záznamov výdajov stravy");
                 InnerProgress.ProgressForm.ProgressAddLog("Vyčítavanie záznamov výdajov stravy");
@@ -1620,7 +1617,7 @@ namespace Dalbevan.Classes
 
                 InnerProgress.ProgressForm.ProgressText = "Vyčítavanie záznamov objednanej stravy";
                 BookedRecords.Clear();
-                int count = (int)EECP.GetBookedRecordsCount();
+                int count = EECP.GetBookedRecordsCount();
 
                 InnerProgress.ProgressForm.ProgressSet(count, "Vyčítavanie záznamov objednanej stravy");
                 InnerProgress.ProgressForm.ProgressAddLog("Vyčítavanie záznamov objednanej stravy");
