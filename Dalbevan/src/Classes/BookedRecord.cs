@@ -86,7 +86,7 @@ namespace Dalbevan.Classes
 
                 // The kind is not checked. Any character is accepted and becomes its code minus
                 // 48, so 'A' gives 17.
-                book.kindId = record.Substring(22, 1)[0] - 48;
+                book.kindId = record.Substring(22, 1)[0] - FoodKind.KindIdOffSet;
 
                 if (!int.TryParse(record.Substring(23, 1), out book.foodNo))
                     throw new ArgumentException("Konverzia záznamu nového objednaného/odhláseného jedla sa nepodarila (nesprávny parameter: Číslo jedla. Záznam: '" + record + "').");

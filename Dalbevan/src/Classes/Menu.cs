@@ -145,7 +145,7 @@ namespace Dalbevan.Classes
         {
             // The week day comes first, Monday 1 to Sunday 7; DayOfWeek gives Sunday as 0, which
             // is turned into 7. Then come yyMMdd, the kind character and the type number.
-            string message = ((int)date.DayOfWeek != 0 ? ((int)date.DayOfWeek).ToString() : "7") + date.ToString("yyMMdd") + (char)(KindId + 48) + ((int)MenuType).ToString();
+            string message = (date.DayOfWeek != DayOfWeek.Sunday ? ((int)date.DayOfWeek).ToString() : "7") + date.ToString("yyMMdd") + (char)(KindId + FoodKind.KindIdOffSet) + ((int)MenuType).ToString();
             // A menu record adds the food digit, the booking time as yyMMddHHmm, and the text
             // padded or cut to exactly 80 characters.
             if (MenuType == MenuType.Menu)

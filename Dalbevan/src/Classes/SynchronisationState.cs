@@ -153,7 +153,7 @@ namespace Dalbevan.Classes
                 {
                     // When the dropped seconds were "60", the time is put at second 59 of that
                     // minute. Other seconds that failed to parse are dropped, leaving second 0.
-                    if (data.Length == format.Length && data.Substring(10, 2) == "60") result = result.AddSeconds(59 * 1);
+                    if (data.Length == format.Length && data.Substring(10, 2) == "60") result = result.AddSeconds(59);
                     return result;
                 }
                 else throw new ArgumentException(throwExMessage);
