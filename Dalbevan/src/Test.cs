@@ -106,20 +106,20 @@ namespace Dalbevan
         /// </summary>
         private void button1_Click(object sender, System.EventArgs e)
         {
-            string s = "hestiaconfig.xml";
-            string s1 = "";
+            string file = "hestiaconfig.xml";
+            string xml = "";
 
-            if (File.Exists(s))
+            if (File.Exists(file))
             {
-                StreamReader Sr = new StreamReader(s);
-                s1 = Sr.ReadToEnd();
-                Sr.Close();
+                StreamReader reader = new StreamReader(file);
+                xml = reader.ReadToEnd();
+                reader.Close();
             }
 
-            dalbevan.Initialize(s1);
-            s1 = dalbevan.ShowConfig();
-            StreamWriter sw = new StreamWriter(s);
-            sw.Write(s1);
+            dalbevan.Initialize(xml);
+            xml = dalbevan.ShowConfig();
+            StreamWriter sw = new StreamWriter(file);
+            sw.Write(xml);
             sw.Close();
         }
 
@@ -129,17 +129,17 @@ namespace Dalbevan
         /// </summary>
         private void button2_Click(object sender, System.EventArgs e)
         {
-            string s = "hestiaconfig.xml";
-            string s1 = "";
+            string file = "hestiaconfig.xml";
+            string xml = "";
 
-            if (File.Exists(s))
+            if (File.Exists(file))
             {
-                StreamReader Sr = new StreamReader(s);
-                s1 = Sr.ReadToEnd();
-                Sr.Close();
+                StreamReader reader = new StreamReader(file);
+                xml = reader.ReadToEnd();
+                reader.Close();
             }
 
-            dalbevan.Initialize(s1);
+            dalbevan.Initialize(xml);
             dalbevan.Login();
 
         }
@@ -319,24 +319,24 @@ namespace Dalbevan
 
         private void btnStnTest_Click(object sender, System.EventArgs e)
         {
-            string s = "hestiaconfig.xml";
-            string s1 = "";
+            string file = "hestiaconfig.xml";
+            string xml = "";
 
-            if (File.Exists(s))
+            if (File.Exists(file))
             {
-                StreamReader Sr = new StreamReader(s);
-                s1 = Sr.ReadToEnd();
-                Sr.Close();
+                StreamReader reader = new StreamReader(file);
+                xml = reader.ReadToEnd();
+                reader.Close();
             }
 
-            dalbevan.Initialize(s1);
+            dalbevan.Initialize(xml);
             // Initialize runs first, so these entries are added on top of the file's settings.
-            // Nothing reaches the terminal until SendChangedSettings. Button numbers are cast to
-            // object and passed boxed, while times and texts are passed as strings.
-            dalbevan.AddConfig("FoodKinds[1].ButtonNo", (object) 1);
+            // Nothing reaches the terminal until SendChangedSettings. Button numbers are passed
+            // boxed as int, while times and texts are passed as strings.
+            dalbevan.AddConfig("FoodKinds[1].ButtonNo", 1);
             dalbevan.AddConfig("FoodKinds[1].ActivatingTime", "8:00");
             dalbevan.AddConfig("FoodKinds[1].Text", "Ranajky");
-            dalbevan.AddConfig("FoodKinds[2].ButtonNo", (object) 3);
+            dalbevan.AddConfig("FoodKinds[2].ButtonNo", 3);
             dalbevan.AddConfig("FoodKinds[2].ActivatingTime", "8:01");
             dalbevan.AddConfig("FoodKinds[2].Text", "Obed");
             dalbevan.SendChangedSettings();
@@ -372,34 +372,34 @@ namespace Dalbevan
                 return;
             }
 
-            string s = "hestiaconfig.xml";
-            string s1 = "";
+            string file = "hestiaconfig.xml";
+            string xml = "";
 
-            if (File.Exists(s))
+            if (File.Exists(file))
             {
-                StreamReader Sr = new StreamReader(s);
-                s1 = Sr.ReadToEnd();
-                Sr.Close();
+                StreamReader reader = new StreamReader(file);
+                xml = reader.ReadToEnd();
+                reader.Close();
             }
 
-            dalbevan.CompleteSendRecords(s1);
-            dalbevan.CompleteSendUsers(s1, false);
+            dalbevan.CompleteSendRecords(xml);
+            dalbevan.CompleteSendUsers(xml, false);
         }
 
         private void btnDeleteAllRecords_Click(object sender, System.EventArgs e)
         {
-            string s = "hestiaconfig.xml";
-            string s1 = "";
+            string file = "hestiaconfig.xml";
+            string xml = "";
 
-            if (File.Exists(s))
+            if (File.Exists(file))
             {
-                StreamReader Sr = new StreamReader(s);
-                s1 = Sr.ReadToEnd();
-                Sr.Close();
+                StreamReader reader = new StreamReader(file);
+                xml = reader.ReadToEnd();
+                reader.Close();
             }
 
-            dalbevan.CompleteDeleteRecords(s1);
-            dalbevan.CompleteDeleteUsers(s1);
+            dalbevan.CompleteDeleteRecords(xml);
+            dalbevan.CompleteDeleteUsers(xml);
         }
 
         private void btnDeleteRecords_Click(object sender, System.EventArgs e)
@@ -417,16 +417,16 @@ namespace Dalbevan
         /// </summary>
         private void btnRestart_Click(object sender, System.EventArgs e)
         {
-            string s = "hestiaconfig.xml";
-            string s1 = "";
+            string file = "hestiaconfig.xml";
+            string xml = "";
 
-            if (File.Exists(s))
+            if (File.Exists(file))
             {
-                StreamReader Sr = new StreamReader(s);
-                s1 = Sr.ReadToEnd();
-                Sr.Close();
+                StreamReader reader = new StreamReader(file);
+                xml = reader.ReadToEnd();
+                reader.Close();
             }
-            dalbevan.Initialize(s1);
+            dalbevan.Initialize(xml);
             dalbevan.RestartWithWait(true);
         }
 
