@@ -1531,14 +1531,14 @@ namespace Dalbevan.Classes
                     {
                         InnerProgress.ProgressForm.ProgressValue = no;
                         InnerProgress.CheckReguestToCloseAndThrowException();
-                        Comm.PassedRecord eRecord = EECP.GetPassedRecord(no, false);
+                        Comm.PassedRecord commRecord = EECP.GetPassedRecord(no, false);
                         PassedRecord pRecord = new PassedRecord();
-                        pRecord.Code = eRecord.Code;
-                        pRecord.Date = eRecord.Date;
-                        pRecord.FoodCount = eRecord.FoodCount;
-                        pRecord.FoodKind = eRecord.FoodKind;
-                        pRecord.FoodNo = eRecord.FoodNo;
-                        pRecord.RecType = eRecord.RecType;
+                        pRecord.Code = commRecord.Code;
+                        pRecord.Date = commRecord.Date;
+                        pRecord.FoodCount = commRecord.FoodCount;
+                        pRecord.FoodKind = commRecord.FoodKind;
+                        pRecord.FoodNo = commRecord.FoodNo;
+                        pRecord.RecType = commRecord.RecType;
                         PassedRecords.Add(pRecord);
                     }
                 }
@@ -1742,15 +1742,16 @@ namespace Dalbevan.Classes
         {
             Initialize(xml);
             Login();
+            string content;
             try
             {
-                file = GetTablesContent(file, append, true);
+                content = GetTablesContent(file, append, true);
             }
             finally
             {
                 Logout();
             }
-            return file;
+            return content;
         }
 
 		public void CompleteDeleteRecords(string xml)
