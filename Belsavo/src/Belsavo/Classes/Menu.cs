@@ -303,13 +303,13 @@ namespace Belsavo.Classes
             // Inserts one row whose kind_id is taken from kinds by company_id and ext_id. It
             // inserts nothing when no kind matches, and ExecuteScalar then returns null. ExtKindId
             // 0 is matched as ext_id is null.
-            string queryInsertIfExterIdIsZero = "insert into menu (kind_id ,[day] ,[text] ,menu_no ,company_id ,ext_id, [name])  " +
+            string queryInsertByExternId = "insert into menu (kind_id ,[day] ,[text] ,menu_no ,company_id ,ext_id, [name])  " +
               " output INSERTED.menu_id   select top 1 kind_id, @day ,@text ,@menu_no ,@company_id ,@ext_id, @name from kinds where company_id = @company_id and ext_id " + (ExtKindId == 0 ? "is null" : "=@ext_kind_id ") + "  ";
             string queryInsert = "insert into menu (kind_id ,day ,text ,menu_no ,company_id ,ext_id, name)  output INSERTED.menu_id values (@kind_id ,@day ,@text ,@menu_no ,@company_id ,@ext_id, @name)";
 
             // This is the insert used as a fallback when an update touches no rows, so it follows
             // the same id mode as the chosen update.
-            string queryInsertBasedOnExtParameter = SaveWithExternId ? queryInsertIfExterIdIsZero : queryInsert;
+            string queryInsertBasedOnExtParameter = SaveWithExternId ? queryInsertByExternId : queryInsert;
 
             // Delete, Ignore and Loaded are handled before any query is built. Because Loaded
             // returns here, the Loaded tests further down never match.
@@ -326,7 +326,7 @@ namespace Belsavo.Classes
             {
                 if (this.Status == StatusCode.New)
                 {
-                    query = queryInsertIfExterIdIsZero;
+                    query = queryInsertByExternId;
                 }
                 else if (this.Status == StatusCode.Changed || this.Status == StatusCode.Loaded)
                 {

@@ -483,7 +483,7 @@ namespace Belsavo.Classes
 		public void SaveEat(Connection con)
 		{
 			//insertu-om sa hádže vyhladané ID oproti externám alternatívam
-			string insertSql = "insert into orders (user_id,menu_id,kind_id, paper_id, day,status, quantity,quantity_out,ext_id,update_date, menu_no)   output INSERTED.order_id select "+
+			string insertWithExternId = "insert into orders (user_id,menu_id,kind_id, paper_id, day,status, quantity,quantity_out,ext_id,update_date, menu_no)   output INSERTED.order_id select "+
 				"(select top 1 user_id from users where company_id = @company_id and ext_id "+ ( ExtUserId == 0 ? "is null" : "=@ext_user_id" )+" ),"+
 				"(select top 1 menu_id from menu where company_id = @company_id and ext_id "+ ( ExtMenuId == 0 ? "is null" : "=@ext_menu_id" )+" ),"+
 				"(select top 1 kind_id from kinds where company_id = @company_id and ext_id "+ ( ExtKindId == 0 ? "is null" : "=@ext_kind_id" )+" ),"+
@@ -491,11 +491,11 @@ namespace Belsavo.Classes
 				"@day,@status,@quantity,@quantity_out,@ext_id,@update_date, @menu_no";
 
 			// insertu-om sa hádžu ID vnútorné, ktoré sú získané zo stránky obsahujúcej objednávky
-			string insertSql2 = "insert into orders (user_id,menu_id,kind_id, paper_id,day,status,quantity,quantity_out,ext_id,update_date, menu_no)  output INSERTED.order_id values (@user_id,@menu_id,@kind_id,@paper_id,@day,@status,@quantity,@quantity_out,@ext_id,@update_date, @menu_no)";
+			string insertWithoutExternId = "insert into orders (user_id,menu_id,kind_id, paper_id,day,status,quantity,quantity_out,ext_id,update_date, menu_no)  output INSERTED.order_id values (@user_id,@menu_id,@kind_id,@paper_id,@day,@status,@quantity,@quantity_out,@ext_id,@update_date, @menu_no)";
 
 			// Chosen here so that a later fallback insert uses the same id-resolution mode as the
 			// update that failed.
-			string insertQuerry = this.SaveWithExternId ?insertSql:insertSql2;
+			string insertQuery = this.SaveWithExternId ?insertWithExternId:insertWithoutExternId;
 
 			if(this.Status == StatusCode.Delete)
 			{
@@ -516,7 +516,7 @@ namespace Belsavo.Classes
 				this.Status = StatusCode.Changed;
 				if(this.Status == StatusCode.New)
 				{
-					sql = insertSql;
+					sql = insertWithExternId;
 				}
 				else if(this.Status == StatusCode.Changed || this.Status == StatusCode.Loaded)
 				{
@@ -551,7 +551,7 @@ namespace Belsavo.Classes
 			{
 				if(this.Status == StatusCode.New)
 				{
-					sql = insertSql2;
+					sql = insertWithoutExternId;
 				}
 				else if(this.Status == StatusCode.Changed || this.Status == StatusCode.Loaded)
 				{
@@ -632,10 +632,10 @@ namespace Belsavo.Classes
 					// stored data.
 					if(countRes != null && (int)countRes == 0)// neexistuje
 					{
-						// Uses insertQuerry, chosen before the status was touched, so the fallback
+						// Uses insertQuery, chosen before the status was touched, so the fallback
 						// insert resolves ids the same way as the chosen update branch: external
 						// lookups or direct internal values.
-						cm.CommandText = insertQuerry;
+						cm.CommandText = insertQuery;
 						object insertedId = cm.ExecuteScalar();
 						if(insertedId == null) throw new Exception("Objednávku sa nepodarilo aktualizovať.",new Exception(cm.CommandText));
 						this.Id = (int)insertedId;

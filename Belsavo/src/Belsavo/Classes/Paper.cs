@@ -275,13 +275,13 @@ namespace Belsavo.Classes
             // The external-ID insert resolves user_id from the users table by company and
             // ExtUserId; when ExtUserId is 0 it matches a user whose ext_id is null, and if no
             // user matches, user_id is inserted as null.
-            String insertStatement035 = "insert into papers (user_id,text ,ext_id ,paper_no ,system_type ,price,price_plan,price_trans,price_fee,price_feelw,price_payed,price_emp,paper_date, company_id)   output INSERTED.paper_id select (select top 1 user_id from users where company_id = @company_id and ext_id " + (ExtUserId == 0 ? "is null" : "=@ext_user_id") + " ), @text ,@ext_id ,@paper_no ,@system_type ,@price,@price_plan,@price_trans,@price_fee,@price_feelw,@price_payed,@price_emp,@paper_date, @company_id";
+            String insertWithExternId = "insert into papers (user_id,text ,ext_id ,paper_no ,system_type ,price,price_plan,price_trans,price_fee,price_feelw,price_payed,price_emp,paper_date, company_id)   output INSERTED.paper_id select (select top 1 user_id from users where company_id = @company_id and ext_id " + (ExtUserId == 0 ? "is null" : "=@ext_user_id") + " ), @text ,@ext_id ,@paper_no ,@system_type ,@price,@price_plan,@price_trans,@price_fee,@price_feelw,@price_payed,@price_emp,@paper_date, @company_id";
             // The plain insert writes UserId directly, so UserId must already hold a local user
             // ID; 0 is sent as null.
-            String insertStatement040 = "insert into papers (text ,ext_id ,paper_no ,system_type ,user_id,price,price_plan,price_trans,price_fee,price_feelw,price_payed,price_emp,paper_date, company_id)  output INSERTED.paper_id values (@text ,@ext_id ,@paper_no ,@system_type ,@user_id,@price,@price_plan,@price_trans,@price_fee,@price_feelw,@price_payed,@price_emp,@paper_date, @company_id)";
+            String insertWithoutExternId = "insert into papers (text ,ext_id ,paper_no ,system_type ,user_id,price,price_plan,price_trans,price_fee,price_feelw,price_payed,price_emp,paper_date, company_id)  output INSERTED.paper_id values (@text ,@ext_id ,@paper_no ,@system_type ,@user_id,@price,@price_plan,@price_trans,@price_fee,@price_feelw,@price_payed,@price_emp,@paper_date, @company_id)";
             // Chosen up front because an update that touches no rows falls back to this insert
             // further down.
-            String insertStatement = (SaveWithExternId ? insertStatement035 : insertStatement040);
+            String insertStatement = (SaveWithExternId ? insertWithExternId : insertWithoutExternId);
                         
             // A Delete status turns Save into a delete, so a caller can push mixed changes through
             // Save alone.
@@ -299,7 +299,7 @@ namespace Belsavo.Classes
             {
                 if (Status == StatusCode.New)
                 {
-                    statement = insertStatement035;
+                    statement = insertWithExternId;
                 }
                 else if (Status == StatusCode.Changed)
                 {
@@ -324,7 +324,7 @@ namespace Belsavo.Classes
             {
                 if (Status == StatusCode.New)
                 {
-                    statement = insertStatement040;
+                    statement = insertWithoutExternId;
                 }
                 else if (Status == StatusCode.Changed)
                 {

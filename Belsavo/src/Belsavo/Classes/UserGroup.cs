@@ -545,7 +545,7 @@ namespace Belsavo.Classes
 			// An external id of 0 is written as "is null" instead of a parameter, because the
 			// matching parameter is sent as DBNull and "= NULL" never matches. Top 1 picks one row
 			// if an ext_id repeats within a company.
-			string sqlAdd = @"insert into users_join_groups
+			string sqlAddWithExternId = @"insert into users_join_groups
 									(user_id, group_id, date_from, date_to) 
 								select	(select top 1 user_id from users where company_id = @company_id and ext_id "
 													 + (this.ExtUserId == 0 ? "is null" : "=@ext_user_id") + @" ) ,
@@ -555,13 +555,13 @@ namespace Belsavo.Classes
 		
 
 
-			string sqlAdd2 = @"insert users_join_groups
+			string sqlAddWithoutExternId = @"insert users_join_groups
 									(user_id, group_id, date_from, date_to)  
 								values (@user_id, @group_id, @date_from, @date_to)";
 
 			// The insert form is chosen up front, because the Changed path falls back to it when
 			// the update hits no row.
-			string sqlAdd3 = this.SaveWithExternId ? sqlAdd : sqlAdd2; 
+			string sqlAddFallback = this.SaveWithExternId ? sqlAddWithExternId : sqlAddWithoutExternId; 
 
 
 			if (this.Status == StatusCode.Ignore || this.Status == StatusCode.Loaded)
@@ -602,7 +602,7 @@ namespace Belsavo.Classes
 			if(this.SaveWithExternId)
 			{
 				if (this.Status == StatusCode.Add)
-					sql = sqlAdd;
+					sql = sqlAddWithExternId;
 				else if (this.Status == StatusCode.Changed)
 				{
 					sql = @"update users_join_groups set 
@@ -636,7 +636,7 @@ namespace Belsavo.Classes
 			else
 			{
 				if (this.Status == StatusCode.Add)
-					sql = sqlAdd2;
+					sql = sqlAddWithoutExternId;
 				else if (this.Status == StatusCode.Changed)
 				{
 					sql = @"update users_join_groups set 
@@ -684,7 +684,7 @@ namespace Belsavo.Classes
 				int rows = cmd.ExecuteNonQuery();
 				if(rows == 0)
 				{
-					cmd.CommandText = sqlAdd3;
+					cmd.CommandText = sqlAddFallback;
 					cmd.ExecuteNonQuery();
 				}
 			}
