@@ -63,7 +63,7 @@ namespace Belsavo
 
     private bool showProgressBar = true;
 
-    private static IntPtr intPtr = new IntPtr(0);
+    private static IntPtr parentApplicationHandle = new IntPtr(0);
 
     private UserCollection users = new UserCollection();
     private KindCollection kinds = new KindCollection();
@@ -266,7 +266,7 @@ namespace Belsavo
       {
         try
         {
-          return intPtr.ToInt32();
+          return parentApplicationHandle.ToInt32();
         }
         catch (Exception ex)
         {
@@ -278,7 +278,7 @@ namespace Belsavo
       {
         try
         {
-          intPtr = new System.IntPtr(value);
+          parentApplicationHandle = new System.IntPtr(value);
         }
         catch (Exception ex)
         {
@@ -2057,15 +2057,15 @@ namespace Belsavo
 
     public void SetViewers()
     {
-      SetViewersInrternal(false);
+      SetViewersInternal(false);
     }
 
     public void SetViewersStatuses()
     {
-      SetViewersInrternal(true);
+      SetViewersInternal(true);
     }
 
-    private void SetViewersInrternal(bool onlyStatus)
+    private void SetViewersInternal(bool onlyStatus)
     {
       try
       {
@@ -2429,14 +2429,14 @@ namespace Belsavo
         BelsavoService.User[] usersMS = (BelsavoService.User[])
      ChangeTypeObject(typeof(User[]), typeof(BelsavoService.User[]), uc.GetArray());
 
-        Belsavo.BelsavoService.User[] usersMS2 = null;
+        Belsavo.BelsavoService.User[] receivedUsersMS = null;
 
-        Belsavo.Classes.User[] usersW2 =
+        Belsavo.Classes.User[] receivedUsers =
   (Belsavo.Classes.User[])ChangeTypeObject(
-                  typeof(BelsavoService.User[]), typeof(User[]), usersMS2);
+                  typeof(BelsavoService.User[]), typeof(User[]), receivedUsersMS);
 
 
-        uc = new Belsavo.Classes.UserCollection(usersW2);
+        uc = new Belsavo.Classes.UserCollection(receivedUsers);
 
 
         Evlarix.Business.Services.DatabaseService.LoadCollection(

@@ -341,23 +341,23 @@ namespace Evlarix.Business.Services
 
                 // Every public property is read through reflection, so getters with side effects
                 // run during a save.
-                PropertyInfo[] files = item.GetType().GetProperties();
-                foreach (PropertyInfo file in files)
+                PropertyInfo[] properties = item.GetType().GetProperties();
+                foreach (PropertyInfo property in properties)
                 {
                     // Child collections are saved one level at a time. A failure there becomes a
                     // result and does not stop the parent's save.
-                    if (file.PropertyType.GetInterface("IDataCollection") != null)
+                    if (property.PropertyType.GetInterface("IDataCollection") != null)
                     {
-                        results.AddRange(Save(file.GetValue(item, null) as IDataCollection, con));
+                        results.AddRange(Save(property.GetValue(item, null) as IDataCollection, con));
                     }
-                    else if (file.PropertyType.GetInterface("IDataItem") != null)
+                    else if (property.PropertyType.GetInterface("IDataItem") != null)
                     {
                         // A single child item is saved directly, without the events or recursion
                         // of Save(item): its own children are not saved, and a failure propagates
                         // to the parent's catch.
-                        if (file.GetValue(item, null) is IDataItem && (file.GetValue(item, null) as IDataItem).CanSave)
+                        if (property.GetValue(item, null) is IDataItem && (property.GetValue(item, null) as IDataItem).CanSave)
                         {
-                            (file.GetValue(item, null) as IDataItem).Save(con);
+                            (property.GetValue(item, null) as IDataItem).Save(con);
                         }
                     }
                 }
@@ -597,25 +597,25 @@ namespace Evlarix.Business.Services
 
                 // Children are deleted before the parent, the reverse of the save order, so that
                 // rows which depend on the parent are removed first.
-                PropertyInfo[] files = item.GetType().GetProperties();
-                foreach (PropertyInfo file in files)
+                PropertyInfo[] properties = item.GetType().GetProperties();
+                foreach (PropertyInfo property in properties)
                 {
-                    if (file.PropertyType.GetInterface("IDataCollection") != null)
+                    if (property.PropertyType.GetInterface("IDataCollection") != null)
                     {
                         // Child collections are always deleted, whatever attributes they carry.
-                        results.AddRange(Delete(file.GetValue(item, null) as IDataCollection, con));
+                        results.AddRange(Delete(property.GetValue(item, null) as IDataCollection, con));
                     }
-                    else if (file.PropertyType.GetInterface("IDataItem") != null)
+                    else if (property.PropertyType.GetInterface("IDataItem") != null)
                     {
-                        if (file.GetValue(item, null) is IDataItem && (file.GetValue(item, null) as IDataItem).CanDelete)
+                        if (property.GetValue(item, null) is IDataItem && (property.GetValue(item, null) as IDataItem).CanDelete)
                         {
                             // A single child item is deleted only when its property type carries
                             // NoDeleteAttribute with Delete set to true. Without the attribute it
                             // is left in place.
-                            object[] atrs = file.PropertyType.GetCustomAttributes(typeof(NoDeleteAttribute), false);
+                            object[] atrs = property.PropertyType.GetCustomAttributes(typeof(NoDeleteAttribute), false);
                             if (atrs != null && atrs.Length > 0 && (atrs[0] as NoDeleteAttribute).Delete)
                             {
-                                (file.GetValue(item, null) as IDataItem).Delete(con);
+                                (property.GetValue(item, null) as IDataItem).Delete(con);
                             }
                         }
                     }
