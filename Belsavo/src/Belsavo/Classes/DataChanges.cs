@@ -99,7 +99,7 @@ namespace Belsavo.Classes
         [ComVisible(false)]
         public static DataChangesCollection GetDataChangesCollection()
         {
-            return _GetDataChangesCollection((" "));
+            return _GetDataChangesCollection(" ");
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace Belsavo.Classes
         {
             // The where fragment has no leading "and"; the helper adds one and appends it to the
             // existing "orders.status <> 1" condition.
-            return _GetDataChangesCollection((" company_id = " + companyId));
+            return _GetDataChangesCollection(" company_id = " + companyId);
         }
 
         [ComVisible(false)]

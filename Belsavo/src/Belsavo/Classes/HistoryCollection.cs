@@ -148,7 +148,7 @@ namespace Belsavo.Classes
 
 			// LoadCollection fills the list through the IDataCollection members CreateItem and
 			// Add.
-			DatabaseService.LoadCollection(sqlSelect, collection as IDataCollection);
+			DatabaseService.LoadCollection(sqlSelect, collection);
 
 			return collection;
 		}

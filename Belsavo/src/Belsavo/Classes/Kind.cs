@@ -243,7 +243,7 @@ namespace Belsavo.Classes
 				new SqlParameter("@ext_id", this.ExtId == 0 ? (object)DBNull.Value : (object)this.ExtId), 
 				new SqlParameter("@count_menu", this.CountMenu), 
 				new SqlParameter("@active", this.Active), 
-				new SqlParameter("@order", (int)this.Order) 
+				new SqlParameter("@order", this.Order) 
 			};
 
             SqlCommand command = new SqlCommand(query, con.SqlConnection, con.Transaction);

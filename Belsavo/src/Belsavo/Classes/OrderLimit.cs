@@ -99,7 +99,7 @@ namespace Belsavo.Classes
         [ComVisible(false)]
         public static OrderLimitCollection GetOrderLimitCollection(int companyId)
         {
-            return _GetOrderLimitCollection((" where company_id = " + companyId));
+            return _GetOrderLimitCollection(" where company_id = " + companyId);
         }
 
         [ComVisible(false)]

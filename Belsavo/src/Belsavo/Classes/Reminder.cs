@@ -36,7 +36,7 @@ namespace Belsavo.Classes
 		/// <summary>
 		/// Posledná výnimka pri kontrole na synchronizačnom web. serveri
 		/// </summary>
-		private Exception lastExeption = null;
+		private Exception lastException = null;
 		/// <summary>
 		/// true vtedy, keď je kontrola pozastavená užívateľom
 		/// </summary>
@@ -118,8 +118,8 @@ namespace Belsavo.Classes
 		/// </summary>
 		public Exception LastException
 		{
-			get { return lastExeption; }
-			set { lastExeption = value; }
+			get { return lastException; }
+			set { lastException = value; }
 		}
 
 		/// <summary>
@@ -160,7 +160,7 @@ namespace Belsavo.Classes
 			notifiIcon.ContextMenuStrip = new ContextMenuStrip();
 			notifiIcon.ContextMenuStrip.Items.Add(
 				"Pozastaviť kontrolu",
-				(System.Drawing.Image)Resource1.ReminderDisabled.ToBitmap(),
+				Resource1.ReminderDisabled.ToBitmap(),
 				new System.EventHandler( PauseControl )
 			);
 			// Index 0 is the pause item only because it is added first to a fresh menu;
@@ -171,7 +171,7 @@ namespace Belsavo.Classes
 			// pause check as the timer.
 			notifiIcon.ContextMenuStrip.Items.Add(
 				"Skontrolovať teraz",
-				( System.Drawing.Image ) Resource1.ReminderInProgress.ToBitmap(),
+				Resource1.ReminderInProgress.ToBitmap(),
 				new System.EventHandler( timer_Tick )
 			);
 
@@ -179,7 +179,7 @@ namespace Belsavo.Classes
 
 			notifiIcon.ContextMenuStrip.Items.Add(
 				"Stav kontroly",
-				( System.Drawing.Image ) Resource1.Reminder.ToBitmap(),
+				Resource1.Reminder.ToBitmap(),
 				new System.EventHandler( ControlState ) 
 			);
 

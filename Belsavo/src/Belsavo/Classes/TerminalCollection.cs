@@ -93,7 +93,7 @@ namespace Belsavo.Classes
 			string sqlSelect = "select * from terminals " + whereStatement;
 			TerminalCollection collection = new TerminalCollection();
 
-			DatabaseService.LoadCollection(sqlSelect, collection as IDataCollection);
+			DatabaseService.LoadCollection(sqlSelect, collection);
 
 			return collection;
 		}

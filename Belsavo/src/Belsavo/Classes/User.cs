@@ -553,7 +553,7 @@ namespace Belsavo.Classes
                     {
                         String c = "select top 1 user_id from users where company_id = @company_id and ext_id = @ext_id";
                         cmd.CommandText = c;
-                        Object o = (Object)(cmd.ExecuteScalar());
+                        Object o = cmd.ExecuteScalar();
 
                         if (!ReferenceEquals(o, null))
                         {

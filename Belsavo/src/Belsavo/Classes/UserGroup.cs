@@ -75,7 +75,7 @@ namespace Belsavo.Classes
 			UserGroup[] array = new UserGroup[this.Count];
 			int i = 0;
 			foreach(UserGroup usergroup in this)
-				array[i++]=(UserGroup)usergroup;
+				array[i++]=usergroup;
 			return array;
 		}
 
