@@ -213,32 +213,7 @@ namespace Belsavo.Classes
         /// <summary>
         /// Subscribers are stored, but nothing in this class raises ListChanged.
         /// </summary>
-        private ListChangedEventHandler onListChanged;
-        public event ListChangedEventHandler ListChanged
-        {
-            add
-            {
-                ListChangedEventHandler handler;
-                ListChangedEventHandler newHandler;
-                do
-                {
-                    handler = this.onListChanged;
-                    newHandler = (ListChangedEventHandler)System.Delegate.Combine(handler, value);
-                }
-                while (handler != System.Threading.Interlocked.CompareExchange(ref this.onListChanged, newHandler, handler));
-            }
-            remove
-            {
-                ListChangedEventHandler handler;
-                ListChangedEventHandler newHandler;
-                do
-                {
-                    handler = this.onListChanged;
-                    newHandler = (ListChangedEventHandler)System.Delegate.Remove(handler, value);
-                }
-                while (handler != System.Threading.Interlocked.CompareExchange(ref this.onListChanged, newHandler, handler));
-            }
-        }
+        public event ListChangedEventHandler ListChanged;
 
         public void RemoveIndex(PropertyDescriptor property)
         {

@@ -166,36 +166,7 @@ namespace Belsavo.Classes
             get { return false; }
         }
 
-        private ListChangedEventHandler onListChanged;
-        public event ListChangedEventHandler ListChanged
-        {
-            add
-            {
-                ListChangedEventHandler handler;
-                ListChangedEventHandler newHandler;
-                do
-                {
-                    // Lock-free subscription. If another thread replaced the delegate between this
-                    // read and CompareExchange, the loop retries with the fresh value, so no
-                    // handler is lost. Delegate.Combine and Delegate.Remove return new delegates
-                    // and never modify the old one.
-                    handler = this.onListChanged;
-                    newHandler = (ListChangedEventHandler)System.Delegate.Combine(handler, value);
-                }
-                while (handler != System.Threading.Interlocked.CompareExchange(ref this.onListChanged, newHandler, handler));
-            }
-            remove
-            {
-                ListChangedEventHandler handler;
-                ListChangedEventHandler newHandler;
-                do
-                {
-                    handler = this.onListChanged;
-                    newHandler = (ListChangedEventHandler)System.Delegate.Remove(handler, value);
-                }
-                while (handler != System.Threading.Interlocked.CompareExchange(ref this.onListChanged, newHandler, handler));
-            }
-        }
+        public event ListChangedEventHandler ListChanged;
 
         public void RemoveIndex(PropertyDescriptor property)
         {

@@ -275,40 +275,7 @@ namespace Belsavo.Classes {
 			}
 		}
 
-		ListChangedEventHandler listChanged;
-
-		public event ListChangedEventHandler ListChanged
-		{
-			add
-			{
-				// This is a lock-free add: the handler is combined and set only if the field is
-				// still unchanged, and it retries otherwise. A concurrent subscriber is then never
-				// lost.
-				ListChangedEventHandler current = this.listChanged;
-				ListChangedEventHandler previous;
-				do
-				{
-					previous = current;
-					ListChangedEventHandler combined = (ListChangedEventHandler)System.Delegate.Combine(previous, value);
-					current = System.Threading.Interlocked.CompareExchange(ref this.listChanged, combined, previous);
-				}
-				while (current != previous);
-			}
-			remove
-			{
-				// This is the same compare-and-retry loop as add, so concurrent removals cannot
-				// overwrite each other.
-				ListChangedEventHandler current = this.listChanged;
-				ListChangedEventHandler previous;
-				do
-				{
-					previous = current;
-					ListChangedEventHandler reduced = (ListChangedEventHandler)System.Delegate.Remove(previous, value);
-					current = System.Threading.Interlocked.CompareExchange(ref this.listChanged, reduced, previous);
-				}
-				while (current != previous);
-			}
-		}
+		public event ListChangedEventHandler ListChanged;
 
 		public void RemoveIndex(PropertyDescriptor property)
 		{
