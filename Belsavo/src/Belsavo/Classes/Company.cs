@@ -41,7 +41,7 @@ IDataItem
 	private string password = "";
 	private CompanyType companyType = CompanyType.WebRefectory;
 	private bool printToken;
-	private int ordered_days = 31;
+	private int orderedDays = 31;
 	private bool showPayedPapersPrice = true;
 	private string passwordBase;
 	private StatusCode status;
@@ -245,11 +245,11 @@ IDataItem
 		{
 			get
 			{
-				return ordered_days;
+				return orderedDays;
 			}
 			set
 			{
-				ordered_days = value;
+				orderedDays = value;
 			}
 		}
 
@@ -418,7 +418,7 @@ IDataItem
 		[ComVisible(false)]
 		public void Save(Connection con)
 		{
-			var cmd_insert = "insert into companies "
+			var cmdInsert = "insert into companies "
 							+ "(active,check_in_empty_menu,check_out_empty_menu, name, street ,psc ,city ,ico ,dic ,contact ,bank_name ,bank_account ,phone ,fax ,email ,www  ,html  ,status, ident, logic_ident, system_type,"
 							+ "internal_name, login, password, area_id,private_ident_key,password_plain,eat_version,ic_dph, ordered_days,print_token,show_payed_papers_price) " 
 							+ " "
@@ -441,7 +441,7 @@ IDataItem
 			}
 			if(this.Status ==  StatusCode.New)
 			{
-				cmd = cmd_insert;	//INSERT
+				cmd = cmdInsert;	//INSERT
 			}
 			else if (this.Status == StatusCode.Changed || this.Status == StatusCode.Loaded)
 			{

@@ -46,8 +46,8 @@ namespace Belsavo.Classes
             int i = 0;
             // References are copied in list order, not cloned. An empty collection gives a
             // zero-length array, never null.
-            foreach (User User in this)
-                array[i++] = User;
+            foreach (User user in this)
+                array[i++] = user;
 
             return array;
         }
