@@ -208,7 +208,7 @@ namespace Comm
             set { ipPort = value; }
         }
 
-        [SettingAa(Setting.Password), OrderProperty(60), Browsable(true), PasswordPropertyText(true), XmlIgnore, ReadOnly(true)]
+        [Setting(Setting.Password), OrderProperty(60), Browsable(true), PasswordPropertyText(true), XmlIgnore, ReadOnly(true)]
         [DisplayName("Heslo"), Description("Prístupové heslo na zariadenie."), Category(CategoryConnection)]
         public string PasswordValue
         {
@@ -234,7 +234,7 @@ namespace Comm
             set { cardsAccessType = value; }
         }
 
-        [Category(CategoryBasic), SettingAa(Setting.DefaultSession), Browsable(false), DisplayName(""), Description("")]
+        [Category(CategoryBasic), Setting(Setting.DefaultSession), Browsable(false), DisplayName(""), Description("")]
         public int DefaultSession
         {
             get { return defaultSession; }
@@ -275,7 +275,7 @@ namespace Comm
 
         #region 2. Basic
 
-        [DisplayName("Automatické prepínanie druhov stravy"), Browsable(true), Category(CategoryBasic), OrderProperty(120), SettingAa(Setting.AutoChangeFoodKind)]
+        [DisplayName("Automatické prepínanie druhov stravy"), Browsable(true), Category(CategoryBasic), OrderProperty(120), Setting(Setting.AutoChangeFoodKind)]
         [Description("Ak má niektorý druh stravy nastavený čas zapínania, tak sa v tom čase tento druh stravy v termináli automaticky zapne.")]
         public bool AutoChangeFoodKind
         {
@@ -283,21 +283,21 @@ namespace Comm
             set { autoChangeFoodKind = value; }
         }
 
-        [Description("Po každom identifikovaní stravníkom (pri výdaji stravy) sa vytvorí záznam o tejto identifikácii. Tieto záznamy je možné z terminálu vyčítať."), Browsable(true), Category(CategoryBasic), OrderProperty(130), SettingAa(Setting.SavePassedUsers)]
+        [Description("Po každom identifikovaní stravníkom (pri výdaji stravy) sa vytvorí záznam o tejto identifikácii. Tieto záznamy je možné z terminálu vyčítať."), Browsable(true), Category(CategoryBasic), OrderProperty(130), Setting(Setting.SavePassedUsers)]
         [DisplayName("Ukladanie odsnímaných stravníkov")]
         public bool SavePassedUsers
         {
             get { return savePassedUsers; }
             set { savePassedUsers = value; }
         }
-        [OrderProperty(115), Description("Definuje spôsob, akým sa bude terminál správať."), SettingAa(Setting.ApplicationType), Browsable(true), Category(CategoryBasic), DisplayName("Typ terminálu")]
+        [OrderProperty(115), Description("Definuje spôsob, akým sa bude terminál správať."), Setting(Setting.ApplicationType), Browsable(true), Category(CategoryBasic), DisplayName("Typ terminálu")]
         public ApplicationType ApplicationType
         {
             get { return applicationType; }
             set { applicationType = value; }
         }
 
-        [Category(CategoryBasic), Description("Ako dlho budú na displeji zobrazované správy (stravník pri odsnímaní a pod.)"), Browsable(true), DisplayName("Čas zobrazenia sprav (s)"), OrderProperty(116), SettingAa(Setting.AutoretTimeDefualt)]
+        [Category(CategoryBasic), Description("Ako dlho budú na displeji zobrazované správy (stravník pri odsnímaní a pod.)"), Browsable(true), DisplayName("Čas zobrazenia sprav (s)"), OrderProperty(116), Setting(Setting.AutoretTimeDefualt)]
         public int AutoretTimeDefualt
         {
             // Stored in tenths of a second and shown in whole seconds: the default 30 reads as 3
@@ -306,7 +306,7 @@ namespace Comm
             set { autoretTimeDefault = value * 10; }
         }
 
-        [DisplayName("Čas snímania voľneho lístka (s)"), OrderProperty(118), Description("Čas zobrazovania počtu voľných jedál. Počas tohto času je nutné sa identifikovať ak chce stravník dané jedlo na voľno."), Browsable(true), Category(CategoryBasic), SettingAa(Setting.TimeforTakeFreeFood)]
+        [DisplayName("Čas snímania voľneho lístka (s)"), OrderProperty(118), Description("Čas zobrazovania počtu voľných jedál. Počas tohto času je nutné sa identifikovať ak chce stravník dané jedlo na voľno."), Browsable(true), Category(CategoryBasic), Setting(Setting.TimeforTakeFreeFood)]
         public int TimeforTakeFreeFood
         {
             // Stored in tenths of a second: the default 100 reads as 10 s.
@@ -314,14 +314,14 @@ namespace Comm
             set { timeforTakeFreeFood = value * 10; }
         }
 
-        [OrderProperty(119), Category(CategoryBasic), DisplayName("Čas zadávania kódu objednávky (s)"), Browsable(true), Description("Čas (v sekundách), počas ktorého je možné zadávať token (kód vygenerovany a vytlačený z webovej jedalne, ak si stravník zabudol kartu). Po tomto čase sa pri nečinnosti na termináli automaticky terminál prepne do pôvodného stavu výdaja jedál."), SettingAa(Setting.TimeForEnterToken)]
+        [OrderProperty(119), Category(CategoryBasic), DisplayName("Čas zadávania kódu objednávky (s)"), Browsable(true), Description("Čas (v sekundách), počas ktorého je možné zadávať token (kód vygenerovany a vytlačený z webovej jedalne, ak si stravník zabudol kartu). Po tomto čase sa pri nečinnosti na termináli automaticky terminál prepne do pôvodného stavu výdaja jedál."), Setting(Setting.TimeForEnterToken)]
         public int TimeForEnterToken
         {
             get { return timeForEnterToken; }
             set { timeForEnterToken = value; }
         }
 
-        [Browsable(true), DisplayName("Zobrazovať mená stravníkov"), Category(CategoryBasic), Description("Na termináli sa budú pri snímaní zobrazovať mená stravníkov."), OrderProperty(116), SettingAa(Setting.ShowUserName)]
+        [Browsable(true), DisplayName("Zobrazovať mená stravníkov"), Category(CategoryBasic), Description("Na termináli sa budú pri snímaní zobrazovať mená stravníkov."), OrderProperty(116), Setting(Setting.ShowUserName)]
         public bool ShowUserName
         {
             get { return showUserName; }
@@ -332,7 +332,7 @@ namespace Comm
         #region 1. Connection
 
         [Category(CategoryConnection), Browsable(true), DisplayName("DNS server"), OrderProperty(70)]
-        [SettingAa(Setting.TCPDNSServer), Description("IP adresa DNS servera. Vhodné zadať najmä pre webovú synchronizáciu v prípade objednávacieho terminálu.")]
+        [Setting(Setting.TCPDNSServer), Description("IP adresa DNS servera. Vhodné zadať najmä pre webovú synchronizáciu v prípade objednávacieho terminálu.")]
         public string TCPDNSServer
         {
             get { return tCPDNSServer; }
@@ -342,7 +342,7 @@ namespace Comm
 
         #region 7. Extended
 
-        [Category(CategoryExtended), Description("Kód prístupovej karty, s ktorou sa môžete prihlásiť do nastavovaní terminálu."), Browsable(true), SettingAa(Setting.MasterCard1), OrderProperty(510)]
+        [Category(CategoryExtended), Description("Kód prístupovej karty, s ktorou sa môžete prihlásiť do nastavovaní terminálu."), Browsable(true), Setting(Setting.MasterCard1), OrderProperty(510)]
         [DisplayName("Prístupová karta 1")]
         public string MasterCard1
         {
@@ -350,7 +350,7 @@ namespace Comm
             set { masterCard1 = value; }
         }
 
-        [Category(CategoryExtended), OrderProperty(520), SettingAa(Setting.MasterCard2), Description("Kód prístupovej karty, s ktorou sa môžete prihlásiť do nastavovaní terminálu."), Browsable(true)]
+        [Category(CategoryExtended), OrderProperty(520), Setting(Setting.MasterCard2), Description("Kód prístupovej karty, s ktorou sa môžete prihlásiť do nastavovaní terminálu."), Browsable(true)]
         [DisplayName("Prístupová karta 2")]
         public string MasterCard2
         {
@@ -358,7 +358,7 @@ namespace Comm
             set { masterCard2 = value; }
         }
 
-        [Category(CategoryExtended), OrderProperty(530), SettingAa(Setting.MasterCard3), Description("Kód prístupovej karty, s ktorou sa môžete prihlásiť do nastavovaní terminálu."), Browsable(true)]
+        [Category(CategoryExtended), OrderProperty(530), Setting(Setting.MasterCard3), Description("Kód prístupovej karty, s ktorou sa môžete prihlásiť do nastavovaní terminálu."), Browsable(true)]
         [DisplayName("Prístupová karta 3")]
         public string MasterCard3
         {
@@ -370,7 +370,7 @@ namespace Comm
 
         #region 5. Synchronization
 
-        [SettingAa(Setting.WebSynchronization), Browsable(true), Description("Zapne synchronizáciu nových objednávok s webovým serverom."), Category(CategorySynch), DisplayName("Webová synchronizácia"), OrderProperty(410)]
+        [Setting(Setting.WebSynchronization), Browsable(true), Description("Zapne synchronizáciu nových objednávok s webovým serverom."), Category(CategorySynch), DisplayName("Webová synchronizácia"), OrderProperty(410)]
         public bool WebSynchronization
         {
             get { return webSynchronization; }
@@ -378,7 +378,7 @@ namespace Comm
         }
 
         [Category(CategorySynch), DisplayName("DNS adresa servera"), Description("DNS adresa internetového servera, s ktorým sa budú synchronizovať dáta."), Browsable(true), OrderProperty(425)]
-        [SettingAa(Setting.WebSynchronizationDnsHost)]
+        [Setting(Setting.WebSynchronizationDnsHost)]
         public string WebSynchronizationDnsHost
         {
             get { return webSynchronizationDnsHost; }
@@ -386,35 +386,35 @@ namespace Comm
         }
 
         [Category(CategorySynch), DisplayName("IP adresa servera"), Browsable(true), Description("IP adresa internetového servera, s ktorým sa budú synchronizovať dáta."), OrderProperty(430)]
-        [SettingAa(Setting.WebSynchronizationDnsIp)]
+        [Setting(Setting.WebSynchronizationDnsIp)]
         public string WebSynchronizationDnsIp
         {
             get { return webSynchronizationDnsIp; }
             set { webSynchronizationDnsIp = value; }
         }
 
-        [SettingAa(Setting.WebSynchronizationDnsType), Browsable(true), Description("Definuje spôsob akým sa bude pripájať na webový server. Podľa zvoleného typu je potrebné nastaviť IP a DNS adresu servera."), Category(CategorySynch), DisplayName("Server hľadať cez"), OrderProperty(420)]
+        [Setting(Setting.WebSynchronizationDnsType), Browsable(true), Description("Definuje spôsob akým sa bude pripájať na webový server. Podľa zvoleného typu je potrebné nastaviť IP a DNS adresu servera."), Category(CategorySynch), DisplayName("Server hľadať cez"), OrderProperty(420)]
         public WebSynchronizationDnsType WebSynchronizationDnsType
         {
             get { return webSynchronizationDnsType; }
             set { webSynchronizationDnsType = value; }
         }
 
-        [Category(CategorySynch), OrderProperty(440), DisplayName("Cesta k službe"), SettingAa(Setting.WebSynchronizationPath), Description("Cesta k skužbe, ktorá sa volá na strane servera. Napríklad: '/service/Belsavo'"), Browsable(true)]
+        [Category(CategorySynch), OrderProperty(440), DisplayName("Cesta k službe"), Setting(Setting.WebSynchronizationPath), Description("Cesta k skužbe, ktorá sa volá na strane servera. Napríklad: '/service/Belsavo'"), Browsable(true)]
         public string WebSynchronizationPath
         {
             get { return webSynchronizationPath; }
             set { webSynchronizationPath = value; }
         }
 
-        [OrderProperty(450), Description("Číslo portu, ku ktorému sa pripája na strane servera."), DisplayName("Port"), SettingAa(Setting.WebSynchronizationPort), Browsable(true), Category(CategorySynch)]
+        [OrderProperty(450), Description("Číslo portu, ku ktorému sa pripája na strane servera."), DisplayName("Port"), Setting(Setting.WebSynchronizationPort), Browsable(true), Category(CategorySynch)]
         public int WebSynchronizationPort
         {
             get { return webSynchronizationPort; }
             set { webSynchronizationPort = value; }
         }
 
-        [Description("Interval synchronizuje definuje ako často sa bude synchronizácia vykonávať."), OrderProperty(460), SettingAa(Setting.WebSynchronizationPeriodTime), Category(CategorySynch), DisplayName("Interval synchronizácie (min)"), Browsable(true)]
+        [Description("Interval synchronizuje definuje ako často sa bude synchronizácia vykonávať."), OrderProperty(460), Setting(Setting.WebSynchronizationPeriodTime), Category(CategorySynch), DisplayName("Interval synchronizácie (min)"), Browsable(true)]
         public int WebSynchronizationPeriodTime
         {
             // Stored in hundredths of a second and shown in minutes: 90000 / 6000 = 15 min.
@@ -423,7 +423,7 @@ namespace Comm
             set { webSynchronizationPeriodTime = value * 6000; }
         }
 
-        [Description("Definuje časový interval medzi dvomi za sebou posielanými packetmi."), DisplayName("Prestávka po poslaní (sek)"), Browsable(true), SettingAa(Setting.WebSynchronizationSpeedTime), Category(CategorySynch), OrderProperty(465)]
+        [Description("Definuje časový interval medzi dvomi za sebou posielanými packetmi."), DisplayName("Prestávka po poslaní (sek)"), Browsable(true), Setting(Setting.WebSynchronizationSpeedTime), Category(CategorySynch), OrderProperty(465)]
         public int WebSynchronizationSpeedTime
         {
             // Stored in hundredths of a second and shown in seconds: 3000 / 100 = 30 s.
@@ -439,7 +439,7 @@ namespace Comm
         }
         #endregion
 
-        [Browsable(false), SettingAa(Setting.FoodKinds), XmlIgnore]
+        [Browsable(false), Setting(Setting.FoodKinds), XmlIgnore]
         public FoodKindCollection FoodKinds
         {
             get { return foodKinds; }
@@ -530,49 +530,49 @@ namespace Comm
         #region 6. Extra
 
         [Category(CategoryExtra), Description("Funkcia interného snímača."), Browsable(true), DisplayName("Interný snímač"), OrderProperty(410)]
-        [SettingAa(Setting.FunctionR1)]
+        [Setting(Setting.FunctionR1)]
         public FunctionInternalReader FunctionR1
         {
             get { return functionR1; }
             set { functionR1 = value; }
         }
 
-        [OrderProperty(430), DisplayName("Sériový COM1"), SettingAa(Setting.FunctionR3), Browsable(true), Category(CategoryExtra), Description("Funkcia sériového komunikačného portu COM1.")]
+        [OrderProperty(430), DisplayName("Sériový COM1"), Setting(Setting.FunctionR3), Browsable(true), Category(CategoryExtra), Description("Funkcia sériového komunikačného portu COM1.")]
         public FunctionReaderRS232 FunctionR3
         {
             get { return functionR3; }
             set { functionR3 = value; }
         }
 
-        [SettingAa(Setting.FunctionR4), DisplayName("TCP/IP port"), OrderProperty(440), Browsable(true), Description("Funkcia TCP/IP komunikácie."), Category(CategoryExtra)]
+        [Setting(Setting.FunctionR4), DisplayName("TCP/IP port"), OrderProperty(440), Browsable(true), Description("Funkcia TCP/IP komunikácie."), Category(CategoryExtra)]
         public FunctionReaderTcpIP FunctionR4
         {
             get { return functionR4; }
             set { functionR4 = value; }
         }
 
-        [Description("Aký typ snímača je pripojený na RS232 v termináli."), Category(CategoryExtra), OrderProperty(433), SettingAa(Setting.SetExternalReader), Browsable(true), DisplayName("  Typ snímača na COM1 (RS232)")]
+        [Description("Aký typ snímača je pripojený na RS232 v termináli."), Category(CategoryExtra), OrderProperty(433), Setting(Setting.SetExternalReader), Browsable(true), DisplayName("  Typ snímača na COM1 (RS232)")]
         public ReaderType FunctionR3Type
         {
             get { return functionR3Type; }
             set { functionR3Type = value; }
         }
 
-        [Description("Čas, pri ktorom, keď sa na externom snímači Netronix snímnú dve rovnaké karty, tak sa nepridá záznam."), Category(CategoryExtra), OrderProperty(434), SettingAa(Setting.NonSensibilitytimeExternalReeader), Browsable(true), DisplayName("   Čas necitlivosti")]
+        [Description("Čas, pri ktorom, keď sa na externom snímači Netronix snímnú dve rovnaké karty, tak sa nepridá záznam."), Category(CategoryExtra), OrderProperty(434), Setting(Setting.NonSensibilitytimeExternalReeader), Browsable(true), DisplayName("   Čas necitlivosti")]
         public int FunctionR3NetronixNonsensibilityTime
         {
             get { return functionR3NetronixNonsensibilityTime; }
             set { functionR3NetronixNonsensibilityTime = value; }
         }
 
-        [OrderProperty(435), DisplayName("   Typ zobrazovania"), Browsable(true), Category(CategoryExtra), Description("Typ zobrazenia sprav na externom displeji."), SettingAa(Setting.ExtBixolonShowingType)]
+        [OrderProperty(435), DisplayName("   Typ zobrazovania"), Browsable(true), Category(CategoryExtra), Description("Typ zobrazenia sprav na externom displeji."), Setting(Setting.ExtBixolonShowingType)]
         public ExtDiplBixolonShowingType ExtBixolonShowingType
         {
             get { return extBixolonShowingType; }
             set { extBixolonShowingType = value; }
         }
 
-        [Category(CategoryExtra), OrderProperty(436), Browsable(true), DisplayName("      Úsporný režim"), Description("Automatické zapnutie úsporného režimu externého displeja."), SettingAa(Setting.ExtBixolonEconomicalModeTime)]
+        [Category(CategoryExtra), OrderProperty(436), Browsable(true), DisplayName("      Úsporný režim"), Description("Automatické zapnutie úsporného režimu externého displeja."), Setting(Setting.ExtBixolonEconomicalModeTime)]
         public string ExtBixolonEconomicalModeTime
         {
             get { return extBixolonEconomicalModeTime; }
@@ -591,14 +591,14 @@ namespace Comm
             }       
         }
 
-        [SettingAa(Setting.FunctionR2), Category(CategoryExtra), DisplayName("Externý snímač"), Description("Funkcia externého snímača. Nastavenie sa aplikuje od verzie kom. protokolu firmware 1.5."), Browsable(true), OrderProperty(437)]
+        [Setting(Setting.FunctionR2), Category(CategoryExtra), DisplayName("Externý snímač"), Description("Funkcia externého snímača. Nastavenie sa aplikuje od verzie kom. protokolu firmware 1.5."), Browsable(true), OrderProperty(437)]
         public FunctionReaderExternReader FunctionR2
         {
             get { return functionR2; }
             set { functionR2 = value; }
         }
 
-        [Description("Aký typ snímača je pripojený na externý snímač v termináli.  Nastavenie sa aplikuje od verzie kom. protokolu firmware 1.5."), SettingAa(Setting.SetExternalReader2), Browsable(true), OrderProperty(438), Category(CategoryExtra), DisplayName("  Typ externého snímača")]
+        [Description("Aký typ snímača je pripojený na externý snímač v termináli.  Nastavenie sa aplikuje od verzie kom. protokolu firmware 1.5."), Setting(Setting.SetExternalReader2), Browsable(true), OrderProperty(438), Category(CategoryExtra), DisplayName("  Typ externého snímača")]
         public ExternReaderType FunctionR2Type
         {
             get { return functionR2Type; }
@@ -1531,129 +1531,129 @@ namespace Comm
 
                         if (find)
                         {
-                            // Only properties tagged with SettingAa can be sent. A changed
+                            // Only properties tagged with a Setting attribute can be sent. A changed
                             // property without the tag is skipped silently.
-                            object[] settingAsObject = pinfo.GetCustomAttributes(typeof (SettingAa), true);
-                            if (settingAsObject != null)
+                            object[] attributes = pinfo.GetCustomAttributes(typeof (SettingAttribute), true);
+                            if (attributes != null)
                             {
-                                SettingAa[] settingsAa = (SettingAa[]) settingAsObject;
+                                SettingAttribute[] settingAttributes = (SettingAttribute[]) attributes;
 
-                                if (settingsAa.Length > 0 && settingsAa[0]!=null)
+                                if (settingAttributes.Length > 0 && settingAttributes[0]!=null)
                                 {
-                                    if (settingsAa[0].Setting == Setting.FoodKinds)
+                                    if (settingAttributes[0].Setting == Setting.FoodKinds)
                                     {
                                         SendFoodKinds();
                                     }
-                                    else if (settingsAa[0].Setting == Setting.SavePassedUsers)
+                                    else if (settingAttributes[0].Setting == Setting.SavePassedUsers)
                                     {
                                         SendSavePassedUsers(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.AutoChangeFoodKind)
+                                    else if (settingAttributes[0].Setting == Setting.AutoChangeFoodKind)
                                     {
                                         SendAutoChangeFoodKind(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.FunctionR1)
+                                    else if (settingAttributes[0].Setting == Setting.FunctionR1)
                                     {
                                         SendFunctionR1(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.FunctionR3)
+                                    else if (settingAttributes[0].Setting == Setting.FunctionR3)
                                     {
                                         SendFunctionR3(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.FunctionR2)
+                                    else if (settingAttributes[0].Setting == Setting.FunctionR2)
                                     {
                                         SendFunctionR2(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.FunctionR4)
+                                    else if (settingAttributes[0].Setting == Setting.FunctionR4)
                                     {
                                         SendFunctionR4(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.SetExternalReader)
+                                    else if (settingAttributes[0].Setting == Setting.SetExternalReader)
                                     {
                                         SendReader3ReaderType(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.SetExternalReader2)
+                                    else if (settingAttributes[0].Setting == Setting.SetExternalReader2)
                                     {
                                         SendReader2ReaderType(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.ApplicationType)
+                                    else if (settingAttributes[0].Setting == Setting.ApplicationType)
                                     {
                                         SendApplicationType(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.MasterCard1)
+                                    else if (settingAttributes[0].Setting == Setting.MasterCard1)
                                     {
                                         SendMasterCard1(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.MasterCard2)
+                                    else if (settingAttributes[0].Setting == Setting.MasterCard2)
                                     {
                                         SendMasterCard2(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.MasterCard3)
+                                    else if (settingAttributes[0].Setting == Setting.MasterCard3)
                                     {
                                         SendMasterCard3(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.TCPDNSServer)
+                                    else if (settingAttributes[0].Setting == Setting.TCPDNSServer)
                                     {
                                         SendTCPDNSServer(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.WebSynchronization)
+                                    else if (settingAttributes[0].Setting == Setting.WebSynchronization)
                                     {
                                         SendWebSynchronization(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.WebSynchronizationDnsHost)
+                                    else if (settingAttributes[0].Setting == Setting.WebSynchronizationDnsHost)
                                     {
                                         SendWebSynchronizationDnsHost(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.WebSynchronizationDnsIp)
+                                    else if (settingAttributes[0].Setting == Setting.WebSynchronizationDnsIp)
                                     {
                                         SendWebSynchronizationDnsIp(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.WebSynchronizationDnsType)
+                                    else if (settingAttributes[0].Setting == Setting.WebSynchronizationDnsType)
                                     {
                                         SendWebSynchronizationDnsType(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.WebSynchronizationPath)
+                                    else if (settingAttributes[0].Setting == Setting.WebSynchronizationPath)
                                     {
                                         SendWebSynchronizationPath(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.WebSynchronizationPort)
+                                    else if (settingAttributes[0].Setting == Setting.WebSynchronizationPort)
                                     {
                                         SendWebSynchronizationPort(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.WebSynchronizationPeriodTime)
+                                    else if (settingAttributes[0].Setting == Setting.WebSynchronizationPeriodTime)
                                     {
                                         SendWebSynchronizationPeriodTime(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.WebSynchronizationSpeedTime)
+                                    else if (settingAttributes[0].Setting == Setting.WebSynchronizationSpeedTime)
                                     {
                                         SendWebSynchronizationSpeedTime(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.ExtBixolonShowingType)
+                                    else if (settingAttributes[0].Setting == Setting.ExtBixolonShowingType)
                                     {
                                         SendExtBixolonShowingType(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.AutoretTimeDefualt)
+                                    else if (settingAttributes[0].Setting == Setting.AutoretTimeDefualt)
                                     {
                                         SendAutoretTimeDefualt(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.ExtBixolonEconomicalModeTime)
+                                    else if (settingAttributes[0].Setting == Setting.ExtBixolonEconomicalModeTime)
                                     {
                                         SendExtBixolonEconomicalModeTime(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.TimeforTakeFreeFood)
+                                    else if (settingAttributes[0].Setting == Setting.TimeforTakeFreeFood)
                                     {
                                         SendTimeforTakeFreeFood(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.TimeForEnterToken)
+                                    else if (settingAttributes[0].Setting == Setting.TimeForEnterToken)
                                     {
                                         SendTimeForEnterToken(this, EventArgs.Empty);
                                     }
-                                    else if (settingsAa[0].Setting == Setting.ShowUserName)
+                                    else if (settingAttributes[0].Setting == Setting.ShowUserName)
                                     {
                                         SendShowUserName(this, EventArgs.Empty);
                                     }
                                     else
-                                        Send(settingsAa[0].Setting, newValue.ToString(), pinfo.Name);
+                                        Send(settingAttributes[0].Setting, newValue.ToString(), pinfo.Name);
                                 }
                             }
                         }
@@ -1663,7 +1663,7 @@ namespace Comm
 
 
             // These two are sent after the loop on every call, whether or not they changed,
-            // because neither carries a SettingAa attribute and the loop never picks them up. Each
+            // because neither carries a Setting attribute and the loop never picks them up. Each
             // one skips itself while its value is null.
             SendFreeUserId(this, EventArgs.Empty);
             SendAllowEnterToken(this, EventArgs.Empty);

@@ -3,10 +3,10 @@ using System;
 namespace Comm
 {
     /// <summary>
-    /// Trieda SettingAa rozsiruje o atribut nastavenia.
+    /// Trieda SettingAttribute rozsiruje o atribut nastavenia.
     /// </summary>
     [AttributeUsage(AttributeTargets.Property)]
-    public class SettingAa : Attribute
+    public class SettingAttribute : Attribute
     {
         /// <summary>
         /// Ties a property to an EECPSettings.Setting value; the getter is internal, so only this
@@ -18,7 +18,7 @@ namespace Comm
         /// Vytvori novu instanciu atributu.
         /// </summary>
         /// <param name="sett"></param>
-        public SettingAa(EECPSettings.Setting sett)
+        public SettingAttribute(EECPSettings.Setting sett)
         {
             // Stored through the property; there is no other way to set it from outside the
             // assembly.
