@@ -35,7 +35,7 @@ namespace Comm
         private int comPort = 1;
         private int baudRate = 38400;
         private string ipAddress = "192.168.1.200";
-        private int ipPort = 21209;
+        private int ipPort = EECP.TpcIpPort;
         /// <summary>
         /// The password is held only in encoded form. PasswordValue decodes it on read and encodes
         /// it on write.

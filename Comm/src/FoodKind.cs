@@ -109,7 +109,7 @@ namespace Comm
                 // The id is sent as one character offset from '0': id 1 gives '1', id 25 gives
                 // 'I', id 99 gives character 147. Layout is "FKN", button digit, "=", id char,
                 // four-char time, text.
-                strToSend = "FKN" + ButtonNo.ToString() + "=" + ((Char)(Id + 48)).ToString() + ActivatingTime.ToString() + Tools.Text.Text.ConvertNationalToBasic(Text);
+                strToSend = "FKN" + ButtonNo.ToString() + "=" + ((Char)(Id + EatRecord.BinaryDataOffSet)).ToString() + ActivatingTime + Tools.Text.Text.ConvertNationalToBasic(Text);
             }
 
             return strToSend;

@@ -280,7 +280,7 @@ namespace Comm
                                 (IsCredit == true ? "1" : "0") +                                         //9 - Kredit - 1 znak
                                 (Credit * 100).ToString("000000").PadLeft(7, ' ').Substring(0, 7) +           //10 - Zostatok na karte - 7 znakov
                                 (MinCredit * 100).ToString("000000").PadLeft(7, ' ').Substring(0, 7) +        //11 - Debet - 7 znakov
-                                ((Char)(MaxFoodCount + 48)).ToString().PadRight(1, ' ').Substring(0, 1) +  //12 - Pocet zabezpecenych stravovacich jednotiek v obdobi - 1 znak
+                                ((Char)(MaxFoodCount + EatRecord.BinaryDataOffSet)).ToString().PadRight(1, ' ').Substring(0, 1) +  //12 - Pocet zabezpecenych stravovacich jednotiek v obdobi - 1 znak
                                 (AllowNotMakeOrder == true ? "1" : "0") +                                //13 - Povolenie mimo objednavku - 1 znak
                                 (int)Status;                                                             //14 - Status - 1 znak
 
