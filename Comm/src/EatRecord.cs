@@ -83,14 +83,14 @@ namespace Comm
 
                 int kindId = 0;
                 // One character holds the meal kind, e.g. '3' gives 3.
-                kindId = (int)(Char)eatRecord.Substring(0, 1)[0] - BinaryDataOffSet; //Konvertuje sa ascii znak 0 na hodnotu 48, aby bolo mozne vypocitat z ascii znaku hodnotu.
+                kindId = eatRecord.Substring(0, 1)[0] - BinaryDataOffSet; //Konvertuje sa ascii znak 0 na hodnotu 48, aby bolo mozne vypocitat z ascii znaku hodnotu.
                 int userId = 0;
                 if (int.TryParse(eatRecord.Substring(1, 4), out userId) == false)
                 {
                     throw new Exception("Prijaté štyri znaky identifikačného čísla stravníka nemá správny formát (prijaté znak: " + eatRecord.Substring(1, 4) + ").");
                 }
                 // These four characters are "yyMM", later parsed with a fixed day 01.
-                string year = eatRecord.Substring(5, 4);
+                string yearMonth = eatRecord.Substring(5, 4);
                 string days = eatRecord.Substring(11, 62);
 
                 DayCollection dayCollect = new DayCollection();
@@ -105,9 +105,9 @@ namespace Comm
                         Day day = new Day();
                         day.KindId = kindId;
                         DateTime date = DateTime.Now;
-                        if (DateTime.TryParseExact(year.Substring(0, 4) + "01", "yyMM01", null, System.Globalization.DateTimeStyles.None, out date) == false)
+                        if (DateTime.TryParseExact(yearMonth.Substring(0, 4) + "01", "yyMM01", null, System.Globalization.DateTimeStyles.None, out date) == false)
                         {
-                            throw new Exception("Nesprávny formát dátumu (rok a mesiac) v prijatých dátach:" + year);
+                            throw new Exception("Nesprávny formát dátumu (rok a mesiac) v prijatých dátach:" + yearMonth);
                         }
                         // Day i is dated by its slot: the first of the month plus i - 1 days.
                         day.Date = date.AddDays(i - 1);
@@ -116,7 +116,7 @@ namespace Comm
                         day.DinnerNo = int.Parse(days.Substring(2 * i - 2, 1));
 
                         int quantity = 0;
-                        quantity = (int)(Char)days.Substring(2 * i - 1, 1)[0];
+                        quantity = days.Substring(2 * i - 1, 1)[0];
                         // The terminal sends a space for quantity zero, so it is mapped to '0'
                         // before subtracting.
                         if (quantity == (int)' ') //Ak je na indexe 32 => space => nahradim offSetom.
@@ -128,8 +128,7 @@ namespace Comm
                         dayCollect.Add(day);
                     }
                 }
-                EatRecord eat = new EatRecord(userId, dayCollect);
-                return eat;
+                return new EatRecord(userId, dayCollect);
             }
             catch (Exception ex)
             {
@@ -162,15 +161,15 @@ namespace Comm
 
                 // Header: kind char, user id padded or cut to four chars, then "yyMM" of the first
                 // day.
-                string theString = ((Char)(Days[0].KindId + BinaryDataOffSet)).ToString() + UserId.ToString().PadRight(4, ' ').Substring(0, 4) + Days[0].Date.ToString("yyMM");
+                string header = ((Char)(Days[0].KindId + BinaryDataOffSet)).ToString() + UserId.ToString().PadRight(4, ' ').Substring(0, 4) + Days[0].Date.ToString("yyMM");
 
                 DateTime date = Days[0].Date;
 
-                List<string> finSting = new List<string>();
+                List<string> lines = new List<string>();
 
                 // Each 62-char line holds one slot per day of the month; more lines are added when
                 // a day already has a slot filled.
-                finSting.Add("".PadRight(62, ' '));
+                lines.Add("".PadRight(62, ' '));
 
                 List<Day> newDays = new List<Day>();
                 foreach (Day d in Days)
@@ -223,31 +222,31 @@ namespace Comm
                         startIndex = ((d.Date.Day) * 2) - 2;
                         // A free slot takes the day; a filled slot moves on to the next line,
                         // creating it when this was the last.
-                        if (finSting[index].Substring(startIndex, 2) == "  ")
+                        if (lines[index].Substring(startIndex, 2) == "  ")
                         {
-                            finSting[index] = finSting[index].Remove(startIndex, 2).Insert(startIndex, d.DinnerNo.ToString() + (Char)(d.Quantity + BinaryDataOffSet));
+                            lines[index] = lines[index].Remove(startIndex, 2).Insert(startIndex, d.DinnerNo.ToString() + (Char)(d.Quantity + BinaryDataOffSet));
                             break;
                         }
                         else
                         {
-                            if (index + 1 == finSting.Count)
+                            if (index + 1 == lines.Count)
                             {
-                                finSting.Add("".PadRight(62, ' '));
+                                lines.Add("".PadRight(62, ' '));
                             }
                         }
                         index++;
                     }
                 }
 
-                for (int i = 0; i < finSting.Count; i++)
+                for (int i = 0; i < lines.Count; i++)
                 {
                     // Each line is prefixed with the header, a sequence number from 1 and a flag:
                     // "1" on the last line, "2" when more follow. With more than nine lines the
                     // number grows past one char.
-                    finSting[i] = theString + (i + 1).ToString() + ((i + 1 == finSting.Count) ? "1" : "2") + finSting[i];
+                    lines[i] = header + (i + 1).ToString() + ((i + 1 == lines.Count) ? "1" : "2") + lines[i];
                 }
 
-                return finSting;
+                return lines;
             }
             catch (Exception ex)
             {

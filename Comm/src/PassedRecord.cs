@@ -153,7 +153,7 @@ namespace Comm
                 int foodKind = 0;
                 // Offset from '0', so a non-digit character gives a value outside 0 to 9 without
                 // error.
-                foodKind = (int)passedRecord.Substring(12, 1)[0] - '0';
+                foodKind = passedRecord.Substring(12, 1)[0] - '0';
 
                 int foodNo = 0;
                 if (int.TryParse(passedRecord.Substring(13, 1), out foodNo) == false)
@@ -162,12 +162,12 @@ namespace Comm
                 }
 
                 // Remaining units come as a char offset from '0' and are not range checked.
-                int foodOffSet = passedRecord.Substring(14, 1)[0];
-                foodOffSet -= '0';
+                int foodCount = passedRecord.Substring(14, 1)[0];
+                foodCount -= '0';
 
                 int recType = 0;
 
-                string dateTime = passedRecord.Substring(15, 6);
+                string date = passedRecord.Substring(15, 6);
                 string time = passedRecord.Substring(21, 4);
                 // Up to V1_5 the time is "HHmmss"; later versions send "HHmm" plus one char whose
                 // offset from '0' is used as seconds.
@@ -178,7 +178,7 @@ namespace Comm
                 else
                 {
                     time = passedRecord.Substring(21, 4);
-                    int secForLastFood = (int)passedRecord.Substring(25, 1)[0];
+                    int secForLastFood = passedRecord.Substring(25, 1)[0];
                     secForLastFood -= '0';
                     if (secForLastFood < 0)
                     {
@@ -201,12 +201,12 @@ namespace Comm
                 pr.Code = code;
                 pr.FoodKind = foodKind;
                 pr.FoodNo = foodNo;
-                pr.FoodCount = foodOffSet;
+                pr.FoodCount = foodCount;
                 pr.RecType = recType;
 
                 // The year is taken as 2000 plus the two digits; an invalid date or time throws
                 // and is wrapped below.
-                pr.Date = new DateTime(int.Parse("20" + dateTime.Substring(0, 2)), int.Parse(dateTime.Substring(2, 2)), int.Parse(dateTime.Substring(4, 2)), int.Parse(time.Substring(0, 2)), int.Parse(time.Substring(2, 2)), int.Parse(time.Substring(4, 2)));
+                pr.Date = new DateTime(int.Parse("20" + date.Substring(0, 2)), int.Parse(date.Substring(2, 2)), int.Parse(date.Substring(4, 2)), int.Parse(time.Substring(0, 2)), int.Parse(time.Substring(2, 2)), int.Parse(time.Substring(4, 2)));
 
                 return pr;
             }
