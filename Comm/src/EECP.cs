@@ -211,12 +211,11 @@ namespace Comm
             }
             catch (System.Net.Sockets.SocketException ex)
             {
-                Exception innerException = ex;
                 // remoteEndPoint is null on a serial instance. This message is only reached from
                 // the TCP path, because serial code does not throw SocketException.
                 throw new Exception("Nepodarilo sa pripojiť na zariadenie (zariadenie: " + this.remoteEndPoint.Address.ToString() +
                     ", port: " +
-                    this.remoteEndPoint.Port.ToString() + ").", innerException);
+                    this.remoteEndPoint.Port.ToString() + ").", ex);
             }
         }
 
@@ -334,8 +333,7 @@ namespace Comm
             // out or the terminal closes the connection.
             if (this.communicationType == CommunicationType.SerialPort)
             {
-                string data = this.port.ReadLine();
-                return data;
+                return this.port.ReadLine();
             }
             else if (this.communicationType == CommunicationType.TcpIp)
             {
@@ -387,10 +385,9 @@ namespace Comm
             }
             catch (System.Net.Sockets.SocketException ex)
             {
-                Exception innerException = ex;
                 throw new Exception("Nepodarilo sa pripojiť na zariadenie (zariadenie: " + this.remoteEndPoint.Address.ToString() +
                     ", port: " +
-                    this.remoteEndPoint.Port.ToString() + ").", innerException);
+                    this.remoteEndPoint.Port.ToString() + ").", ex);
             }
         }
 
@@ -535,15 +532,15 @@ namespace Comm
                     // false keeps the serial port open, so the version query shares the login
                     // session.
                     string ver = GetVersionProtokol(false);
-                    int ver2 = 0;
-                    if (!int.TryParse(ver, out ver2))
+                    int versionNumber = 0;
+                    if (!int.TryParse(ver, out versionNumber))
                     {
                         throw new Exception("Nesprávna verzia komunikačného protokolu '" + ver + "'. Požadovaná verzia komunikačného protokolu: '" + VersionRequired + "'.");
                     }
                     // The terminal's integer is cast directly to the enum. A number with no
                     // matching member still passes the cast and is then caught by the range check
                     // below.
-                    version = (EECPVersion)ver2;
+                    version = (EECPVersion)versionNumber;
 
                     if (version == EECPVersion.none)
                     {
@@ -730,8 +727,7 @@ namespace Comm
             {
                 WriteData("GetRecord " + index);
                 string data = ReadLineAnswer();
-                EatRecord eatRecord = EatRecord.ConvertStringToEatRecord(data);
-                return eatRecord;
+                return EatRecord.ConvertStringToEatRecord(data);
             }
             finally
             {
@@ -750,8 +746,7 @@ namespace Comm
                 string data = ReadLineAnswer();
                 // The parse depends on the protocol version read at Login. Calling this before
                 // Login passes EECPVersion.none.
-                PassedRecord passedRecord = PassedRecord.ConvertStringToPassedRecord(data, this.Version);
-                return passedRecord;
+                return PassedRecord.ConvertStringToPassedRecord(data, this.Version);
             }
             finally
             {
@@ -1364,7 +1359,7 @@ namespace Comm
 
         public bool OpenVirtualRelay(int automaticRelayInt)
         {
-            bool answer; ;
+            bool answer;
             try
             {
                 // Only the char at index 1 of the hex string is sent, one character from whatever
