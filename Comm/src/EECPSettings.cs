@@ -1775,13 +1775,13 @@ namespace Comm
 
             public object Clone()
             {
-                VirtualRelayCollection count = new VirtualRelayCollection();
+                VirtualRelayCollection clone = new VirtualRelayCollection();
 
                 foreach (VirtualRelay relay in this)
                 {
-                    count.Add(relay.Clone() as VirtualRelay);
+                    clone.Add(relay.Clone() as VirtualRelay);
                 }
-                return count;
+                return clone;
             }
 
             #endregion
@@ -2057,16 +2057,16 @@ namespace Comm
 
             // With no link, or a link that is down, every version-gated property is shown. The
             // gate applies only to a connected terminal.
-            bool enable11 = (this.eecp == null || !this.eecp.Connected || this.eecp.Version >= EECPVersion.V1_5);
-            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "FunctionR2", (enable11));
-            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "FunctionR2Type", (enable11 && functionR2 == FunctionReaderExternReader.On));
+            bool fromV1_5 = (this.eecp == null || !this.eecp.Connected || this.eecp.Version >= EECPVersion.V1_5);
+            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "FunctionR2", (fromV1_5));
+            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "FunctionR2Type", (fromV1_5 && functionR2 == FunctionReaderExternReader.On));
 
 
-            bool enable12 = (this.eecp == null || !this.eecp.Connected || this.eecp.Version >= EECPVersion.V1_6);
-            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "TimeforTakeFreeFood", (enable12 && this.ApplicationType == ApplicationType.Pass));
+            bool fromV1_6 = (this.eecp == null || !this.eecp.Connected || this.eecp.Version >= EECPVersion.V1_6);
+            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "TimeforTakeFreeFood", (fromV1_6 && this.ApplicationType == ApplicationType.Pass));
 
-            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "ShowUserName", (enable12 && this.ApplicationType == ApplicationType.Pass));
-            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "TimeForEnterToken", (enable12 && this.ApplicationType == ApplicationType.Pass));
+            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "ShowUserName", (fromV1_6 && this.ApplicationType == ApplicationType.Pass));
+            this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "TimeForEnterToken", (fromV1_6 && this.ApplicationType == ApplicationType.Pass));
             // The web sync details are shown only when web sync is on and the terminal is an order
             // terminal.
             this.dynamicAttributeManager.SetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.Browsable, this, "WebSynchronizationDnsHost", (this.WebSynchronization && this.ApplicationType == ApplicationType.Order));
