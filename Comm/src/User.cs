@@ -262,8 +262,6 @@ namespace Comm
         /// <returns>String pre odoslanie do terminalu.</returns>
         public string GetString()
         {
-            string retStr;
-
             // The id must fit the four characters of the message field.
             if (UserId > 9999 || UserId < 0)
             {
@@ -271,7 +269,7 @@ namespace Comm
             }
             // Each field is padded and cut to a fixed width, so the message is always 70
             // characters; longer names are truncated, not rejected.
-            retStr = EECP.RemoveSpecialChars(Code).PadRight(12, ' ').Substring(0, 12) +                   //3 - Rodove cislo - 12 znakov
+            return EECP.RemoveSpecialChars(Code).PadRight(12, ' ').Substring(0, 12) +                   //3 - Rodove cislo - 12 znakov
                                  UserId.ToString().PadRight(4, ' ').Substring(0, 4) +                     //4 - Identifikacne cislo - 4 znaky
                                  Text.ConvertNationalToBasic(EECP.RemoveSpecialChars(Name)).PadRight(20, ' ').Substring(0, 20) +                   //5 - Meno - 20 znakov
                                  Text.ConvertNationalToBasic(AgeGroup).PadRight(1, ' ').Substring(0, 1) +                    //6 - Skupina - 1 znak
@@ -283,8 +281,6 @@ namespace Comm
                                 ((Char)(MaxFoodCount + EatRecord.BinaryDataOffSet)).ToString().PadRight(1, ' ').Substring(0, 1) +  //12 - Pocet zabezpecenych stravovacich jednotiek v obdobi - 1 znak
                                 (AllowNotMakeOrder == true ? "1" : "0") +                                //13 - Povolenie mimo objednavku - 1 znak
                                 (int)Status;                                                             //14 - Status - 1 znak
-
-            return retStr;
         }
         #endregion
     }
