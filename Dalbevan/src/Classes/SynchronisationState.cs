@@ -56,8 +56,8 @@ namespace Dalbevan.Classes
                 if (count == 0) return false;
                 // With the default Tolerance of 0, one failed result is already an error.
                 if (count < tolerance) return false;
-                int i = 0;
-                if (int.TryParse(statusCode, out i) && i == 1) return false;
+                int code = 0;
+                if (int.TryParse(statusCode, out code) && code == 1) return false;
                 return true; 
             }
         }
@@ -74,14 +74,14 @@ namespace Dalbevan.Classes
 
                 string message = "";
 
-                int i = 0;
-                if (int.TryParse(statusCode, out i))
+                int code = 0;
+                if (int.TryParse(statusCode, out code))
                 {
                     // Codes 100 to 799 are shown as an HTTP status. Smaller codes go through the
                     // table below.
-                    if (i >= 100 && i < 800) message = "HTTP status odpovede: " + i.ToString() + ".";
+                    if (code >= 100 && code < 800) message = "HTTP status odpovede: " + code.ToString() + ".";
                     else
-                        switch (i)
+                        switch (code)
                         {
                             case 0:  message = "Synchronizácia ešte nebola vykonaná."; break;
                             case 1:  message = "Posledná synchronizácia prebehla v poriadku."; break;
@@ -112,25 +112,25 @@ namespace Dalbevan.Classes
         /// <summary>
         /// Vráti inštanciu s naplnenými informáciami o stave poslednej syncovacej úlohy.
         /// </summary>
-        /// <param name="sstt">Záznam odpovede z terminálu o stave poslednej synchronizácie.</param>
+        /// <param name="record">Záznam odpovede z terminálu o stave poslednej synchronizácie.</param>
         /// <returns>Naplnená inštancia s informáciami o stave synchronizácie.</returns>
-        static internal SynchronisationState GetSynchronisationState(string sstt, int tolerance)
+        static internal SynchronisationState GetSynchronisationState(string record, int tolerance)
         {
             try
             {
                 SynchronisationState synchronisationState = new SynchronisationState(tolerance);
                 // Layout: timestamp 0-11 as yyMMddHHmmss, status 12-17 with spaces trimmed, count
                 // 18-20.
-                if (string.IsNullOrEmpty(sstt) || sstt.Length != 21)
-                    throw new ArgumentException("Z terminálu prišiel nesprávny formát stavu poslednej synchronizácie.\nDĺžka záznamu nesúhlasí (" + (sstt == null ? 0 : sstt.Length) + "). Záznam: '" + sstt + "'.");
+                if (string.IsNullOrEmpty(record) || record.Length != 21)
+                    throw new ArgumentException("Z terminálu prišiel nesprávny formát stavu poslednej synchronizácie.\nDĺžka záznamu nesúhlasí (" + (record == null ? 0 : record.Length) + "). Záznam: '" + record + "'.");
 
-                synchronisationState.date = ConvertToDateTime(sstt.Substring(0, 12), "yyMMddHHmmss", "Konverzia záznamu stavu poslednej synchronizácie sa nepodarila (nesprávny parameter: Čas poslednej synchronizácie. Záznam: '" + sstt + "').");
+                synchronisationState.date = ConvertToDateTime(record.Substring(0, 12), "yyMMddHHmmss", "Konverzia záznamu stavu poslednej synchronizácie sa nepodarila (nesprávny parameter: Čas poslednej synchronizácie. Záznam: '" + record + "').");
 
-                synchronisationState.StatusCode = sstt.Substring(12, 6).Trim();
+                synchronisationState.StatusCode = record.Substring(12, 6).Trim();
 
                 // The count is three digits, so at most 999 repeats can be reported.
-                if (!int.TryParse(sstt.Substring(18, 3), out synchronisationState.count))
-                    throw new ArgumentException("Konverzia záznamu stavu poslednej synchronizácie sa nepodarila (nesprávny parameter: Počet rovnakých po sebe idúcich výsledokov synchronizácie. Záznam: '" + sstt + "').");
+                if (!int.TryParse(record.Substring(18, 3), out synchronisationState.count))
+                    throw new ArgumentException("Konverzia záznamu stavu poslednej synchronizácie sa nepodarila (nesprávny parameter: Počet rovnakých po sebe idúcich výsledokov synchronizácie. Záznam: '" + record + "').");
 
                 return synchronisationState;
             }
