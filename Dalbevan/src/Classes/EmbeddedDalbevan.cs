@@ -1249,8 +1249,7 @@ namespace Dalbevan.Classes
                             commDay.KindId = day.KindID;
                             days.Add(commDay);
                         }
-                        EatRecord eRecord = new EatRecord(record.UserId, days);
-                        eatRecordList.Add(eRecord);
+                        eatRecordList.Add(new EatRecord(record.UserId, days));
                     }
 
                     EECP.AddEatRecord(eatRecordList);
@@ -1297,17 +1296,17 @@ namespace Dalbevan.Classes
                             // Each record is read while the caller's session is open. A cancel
                             // from the progress window stops the loop through ThrowEx and leaves
                             // the records read so far in the collection.
-                            EatRecord eRecord = EECP.GetEatRecord(no, false);
+                            EatRecord commRecord = EECP.GetEatRecord(no, false);
 
                             Record record = new Record();
-                            record.UserId = eRecord.UserId;
-                            foreach (Comm.Day eday in eRecord.Days)
+                            record.UserId = commRecord.UserId;
+                            foreach (Comm.Day commDay in commRecord.Days)
                             {
                                 Day day = new Day();
-                                day.Date = eday.Date;
-                                day.DinnerNo = eday.DinnerNo;
-                                day.Quantity = eday.Quantity;
-                                day.KindID = eday.KindId;
+                                day.Date = commDay.Date;
+                                day.DinnerNo = commDay.DinnerNo;
+                                day.Quantity = commDay.Quantity;
+                                day.KindID = commDay.KindId;
                                 record.Days.Add(day);
                             }
                             records.Add(record);
