@@ -435,19 +435,19 @@ namespace Dalbevan
             // Any exception is shown in a message box, as Service below does.
             try
             {
-                Config c = dalbevan.ConvertXmlToConfig(File.Exists("hestiaconfig.xml") ? File.ReadAllText("hestiaconfig.xml") : "");
-                EECP ec = new Comm.EECP(c.EECPSettings.IpPort, c.EECPSettings.IpAddress);
-                ec.Login("admin", true);
+                Config config = dalbevan.ConvertXmlToConfig(File.Exists("hestiaconfig.xml") ? File.ReadAllText("hestiaconfig.xml") : "");
+                EECP eecp = new Comm.EECP(config.EECPSettings.IpPort, config.EECPSettings.IpAddress);
+                eecp.Login("admin", true);
                 // The time sent is the picker value plus the hour and minute offsets. nudHours and
                 // nudMinutes keep the default maximum of 100, so offsets roll over: from midnight,
                 // 30 hours and 90 minutes give 07:30 on the next day.
-                ec.SetDateTime(dtpDate.Value.AddHours((double) nudHours.Value).AddMinutes((double) nudMinutes.Value));
-                ec.Logout();
-                ec.Restart();
+                eecp.SetDateTime(dtpDate.Value.AddHours((double) nudHours.Value).AddMinutes((double) nudMinutes.Value));
+                eecp.Logout();
+                eecp.Restart();
             }
-            catch (Exception E)
+            catch (Exception ex)
             {
-                MessageBox.Show(E.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -468,21 +468,21 @@ namespace Dalbevan
         {
             try
             {
-                Config c = dalbevan.ConvertXmlToConfig(File.Exists("hestiaconfig.xml") ? File.ReadAllText("hestiaconfig.xml") : "");
-                EECP ec = new Comm.EECP(c.EECPSettings.IpPort, c.EECPSettings.IpAddress);
-                ec.Login("admin", true);
+                Config config = dalbevan.ConvertXmlToConfig(File.Exists("hestiaconfig.xml") ? File.ReadAllText("hestiaconfig.xml") : "");
+                EECP eecp = new Comm.EECP(config.EECPSettings.IpPort, config.EECPSettings.IpAddress);
+                eecp.Login("admin", true);
                 try
                 {
-                    ec.GetTablesContent(true, "", false);
+                    eecp.GetTablesContent(true, "", false);
                 }
                 finally
                 {
-                    ec.Logout();
+                    eecp.Logout();
                 }
             }
-            catch (Exception E)
+            catch (Exception ex)
             {
-                MessageBox.Show(E.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 

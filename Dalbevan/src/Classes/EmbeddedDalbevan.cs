@@ -987,8 +987,7 @@ namespace Dalbevan.Classes
             try
             {
                 ConfigForm form = new ConfigForm(conf);
-                DialogResult dr = form.ShowDialog();
-                if (dr == DialogResult.OK)
+                if (form.ShowDialog() == DialogResult.OK)
                     return Serialization.SerializeToStr(conf, typeof(Config));
                 else
                     return "";
@@ -1007,21 +1006,21 @@ namespace Dalbevan.Classes
 		/// </summary>
 		public Config ConvertXmlToConfig(string xml)
 		{
-			Config c = new Config();
+			Config config = new Config();
 			try
 			{
 				if (xml != "")
 				{
-					c = Serialization.DeserializeFromString(xml, typeof(Config)) as Config;
-					if (c == null) c = new Config();
+					config = Serialization.DeserializeFromString(xml, typeof(Config)) as Config;
+					if (config == null) config = new Config();
 				}
-				return c;
+				return config;
 			}
 			catch(Exception ex)
 			{
 				Exception newEx = new Exception("Nepodarilo sa načítať nastavenia: " + ex.Message, ex);
 				ThrowEx(newEx);
-				return c;
+				return config;
 			}
 		}
 
