@@ -1085,8 +1085,7 @@ namespace Comm
                 // EatRecord instances are changed.
                 foreach(EatRecord rec in eatRecords)
                 {
-                    // Despite its name, this flag is true when no record for the user exists yet.
-                    bool exists = true;
+                    bool isNew = true;
                     foreach(EatRecord basicRec in basicRecords)
                     {
                         if(basicRec.UserId == rec.UserId)
@@ -1095,11 +1094,11 @@ namespace Comm
                             {
                                 basicRec.Days.Add(day);
                             }
-                            exists = false;
+                            isNew = false;
                             break;
                         }
                     }
-                    if(exists)
+                    if(isNew)
                     {
                         basicRecords.Add(rec);
                     }
@@ -1122,14 +1121,13 @@ namespace Comm
                     // kind 1 and 4 Apr kind 1 become two records.
                     foreach (Day day in rec.Days)
                     {
-                        bool exists = true;
+                        bool isNew = true;
                         foreach (EatRecord outRec in outEatRecords)
                         {
                             if (outRec.UserId == rec.UserId)
                             {
-                                // Here exists means "no matching group found", so it is reset to
-                                // true for each candidate record of the same user.
-                                exists = true;
+                                // Reset to true for each candidate record of the same user.
+                                isNew = true;
                                 foreach (Day outDay in outRec.Days)
                                 {
                                     if (day.Date.Year == outDay.Date.Year &&
@@ -1137,17 +1135,17 @@ namespace Comm
                                         day.KindId == outDay.KindId)
                                     {
                                         outRec.Days.Add(day);
-                                        exists = false;
+                                        isNew = false;
                                         break;
                                     }
                                 }
-                                if (!exists)
+                                if (!isNew)
                                 {
                                     break;
                                 }
                             }
                         }
-                        if (exists)
+                        if (isNew)
                         {
                             DayCollection dayCol = new DayCollection();
                             dayCol.Add(day);
