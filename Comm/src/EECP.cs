@@ -912,7 +912,6 @@ namespace Comm
         {
             try
             {
-                bool answ = true;
                 int i = 1;
                 Tools.Windows.Forms.InnerProgress.ProgressForm.ProgressSet(users.Count, "Posielanie stravníkov");
                 Tools.Windows.Forms.InnerProgress.ProgressForm.ProgressAddLog("Posielanie stravníkov");
@@ -934,7 +933,7 @@ namespace Comm
                         throw new Exception("Nepodarilo sa pridať stravníka. Terminál pravdepodobne nemá voľnú pamäť.");
                     }
                 }
-                return answ;
+                return true;
             }
             finally
             {
@@ -1076,8 +1075,6 @@ namespace Comm
         {
             try
             {
-                // This result is never set to false. Failures are reported by exceptions instead.
-                bool answer = true;
                 //scitanie vstupnych dat za stravnikov
                 List<EatRecord> basicRecords = new List<EatRecord>();
                 // First pass: merges input records that share a UserId into the first record for
@@ -1185,7 +1182,7 @@ namespace Comm
                 {
                     throw new Exception("Po príprave záznamov sa nepodarilo opätovne prihlásiť do terminálu.");
                 }
-                return answer;
+                return true;
             }
             finally
             {
