@@ -119,7 +119,7 @@ namespace Comm
                         quantity = days.Substring(2 * i - 1, 1)[0];
                         // The terminal sends a space for quantity zero, so it is mapped to '0'
                         // before subtracting.
-                        if (quantity == (int)' ') //Ak je na indexe 32 => space => nahradim offSetom.
+                        if (quantity == ' ') //Ak je na indexe 32 => space => nahradim offSetom.
                         {
                             quantity = BinaryDataOffSet;
                         }
