@@ -1511,25 +1511,25 @@ namespace Comm
                     object newValue = pinfo.GetValue(this, null);
                     object oldValue = this.dynamicAttributeManager.GetAttribute(Tools.ComponentModel.Design.DynamicAttributeType.DefaultValue, pinfo);
 
-                    bool find = false;
+                    bool changed = false;
 
                     if (newValue != null || oldValue != null)
                     {
                         if (newValue == null && oldValue != null)
-                            find = true;
+                            changed = true;
                         else if (newValue != null && oldValue == null)
-                            find = true;
+                            changed = true;
                         else
                         {
                             // Equals alone is not trusted for nested settings objects: when the
                             // value manages its own defaults, it counts as changed only if one of
                             // its properties differs from its stored default.
-                            find = !newValue.Equals(oldValue);
+                            changed = !newValue.Equals(oldValue);
                             if (newValue is Tools.ComponentModel.Design.IDynamicAttributeManager)
-                                find = !((newValue as Tools.ComponentModel.Design.IDynamicAttributeManager).DynamicAttributeManager.AreAllPropertyEqualDefaultValue(newValue));
+                                changed = !((newValue as Tools.ComponentModel.Design.IDynamicAttributeManager).DynamicAttributeManager.AreAllPropertyEqualDefaultValue(newValue));
                         }
 
-                        if (find)
+                        if (changed)
                         {
                             // Only properties tagged with a Setting attribute can be sent. A changed
                             // property without the tag is skipped silently.
