@@ -277,9 +277,9 @@ namespace Comm
         /// </summary>
         private bool ReadBoolAnswerAndProgres()
         {
-            bool finish = true;
+            bool reading = true;
             bool answer = false;
-            while (finish)
+            while (reading)
             {
                 string data = ReadLineAnswer();
                 // The first test is already covered by the second, so only length > 2 matters. A
@@ -305,18 +305,18 @@ namespace Comm
                     else
                     {
                         answer = false;
-                        finish = false;
+                        reading = false;
                     }
                 }
                 else if (data == '1'.ToString())
                 {
                     answer = true;
-                    finish = false;
+                    reading = false;
                 }
                 else
                 {
                     answer = false;
-                    finish = false;
+                    reading = false;
                 }
             }
             return answer;
