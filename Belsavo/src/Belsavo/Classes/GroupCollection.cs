@@ -197,13 +197,7 @@ namespace Belsavo.Classes
         /// Handlers are only stored; SupportsChangeNotification is false and this event is never
         /// raised.
         /// </summary>
-        private ListChangedEventHandler _listChanged;
-
-        public event ListChangedEventHandler ListChanged
-        {
-            add { _listChanged += value; }
-            remove { _listChanged -= value; }
-        }
+        public event ListChangedEventHandler ListChanged;
 
         public void RemoveIndex(PropertyDescriptor property)
         {
