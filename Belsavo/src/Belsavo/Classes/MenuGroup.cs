@@ -93,12 +93,12 @@ namespace Belsavo.Classes
         {
 
             // TOP 1 picks one match per external ID. An unmatched ID inserts NULL for that column.
-            string saveSqlAll = "insert into menu_join_groups (group_id, menu_id)  " +
+            string insertWithExternId = "insert into menu_join_groups (group_id, menu_id)  " +
                 " select (select top 1 group_id from groups where company_id = @company_id and ext_id "+((ExtGroupId == 0) ? "is null" : "=@ext_group_id") + " ),(select top 1 menu_id from menu where company_id = @company_id and ext_id " + ((ExtMenuId==0)?"is null":"=@ext_menu_id") + " )  " +
               " ";
-            string saveSql = "insert menu_join_groups (group_id, menu_id) VALUES (@group_id, @menu_id)";
+            string insertWithoutExternId = "insert menu_join_groups (group_id, menu_id) VALUES (@group_id, @menu_id)";
             // Used as the insert fallback when an update changes no rows.
-            string sql = SaveWithExternId ? saveSqlAll : saveSql;
+            string insertFallback = SaveWithExternId ? insertWithExternId : insertWithoutExternId;
 
             // Loaded and Ignore records are skipped, so a reload followed by Save writes nothing.
             if (Status == StatusCode.Ignore || Status == StatusCode.Loaded) return ;
@@ -135,7 +135,7 @@ namespace Belsavo.Classes
             }
             if (SaveWithExternId)
             {
-                if (Status == StatusCode.New) { command = saveSqlAll; }
+                if (Status == StatusCode.New) { command = insertWithExternId; }
                 else if (Status == StatusCode.Changed)
                 {
                     command = "update menu_join_groups set " +
@@ -156,7 +156,7 @@ namespace Belsavo.Classes
             }
             else
             {
-                if (Status == StatusCode.New) { command = saveSql; }
+                if (Status == StatusCode.New) { command = insertWithoutExternId; }
                 else if (Status == StatusCode.Changed)
                 {
                     command = "update menu_join_groups set " +
@@ -191,7 +191,7 @@ namespace Belsavo.Classes
                 // an upsert.
                 if (upd == 0)
                 {
-                    com.CommandText = sql;
+                    com.CommandText = insertFallback;
                     com.ExecuteNonQuery();
                 }
             }

@@ -625,7 +625,7 @@ namespace Belsavo.Classes
 		[ComVisibleAttribute(false)]
 		public void Save(Connection con)
 		{
-			string sql = "insert into special_days (system_type,name,day,company_id,ext_id) " + "output INSERTED.day_id values (" +
+			string insertStatement = "insert into special_days (system_type,name,day,company_id,ext_id) " + "output INSERTED.day_id values (" +
                 "@system_type,@name,@day,@company_id,@ext_id)";
 
 			if (Status == StatusCode.Delete) { Delete(con); return; } else if (Status == StatusCode.Ignore || Status == StatusCode.Loaded) { return; }
@@ -639,7 +639,7 @@ namespace Belsavo.Classes
 
 				case StatusCode.New:
 
-					strSql = sql;
+					strSql = insertStatement;
 
 					break;
 
@@ -713,7 +713,7 @@ namespace Belsavo.Classes
 				if (result == 0)
 				{
 
-					sqlCommand.CommandText = sql;
+					sqlCommand.CommandText = insertStatement;
 
 
 

@@ -101,13 +101,13 @@ namespace Belsavo.Classes
         {
             // Resolves both internal IDs from external IDs with TOP 1. An unmatched external ID
             // yields NULL, which then goes into the insert.
-            string saveSqlAll = "insert into viewers_join_users (user_id, viewer_id) " +
+            string insertWithExternId = "insert into viewers_join_users (user_id, viewer_id) " +
                 " select (select top 1 user_id from users where company_id = @company_id and ext_id " + ((ExtUserId == 0) ? "is null" : "=@ext_user_id") + " ),(select top 1 viewer_id from viewers where company_id = @company_id and ext_id " + ((ExtViewerId == 0) ? "is null" : "=@ext_viewer_id") + " ) " +
               " ";
-            string saveSql = "insert viewers_join_users (user_id, viewer_id)" +
+            string insertWithoutExternId = "insert viewers_join_users (user_id, viewer_id)" +
                 " VALUES (@user_id, @viewer_id)";
             // Kept as the fallback insert when an update touches no rows.
-            string sql = SaveWithExternId ? saveSqlAll : saveSql;
+            string insertFallback = SaveWithExternId ? insertWithExternId : insertWithoutExternId;
 
             // Loaded and Ignore records are never written, so reloaded data is not saved again.
             if (Status == StatusCode.Ignore || Status == StatusCode.Loaded) return;
@@ -144,7 +144,7 @@ namespace Belsavo.Classes
             }
             if (SaveWithExternId)
             {
-                if (Status == StatusCode.New) { command = saveSqlAll; }
+                if (Status == StatusCode.New) { command = insertWithExternId; }
                 else if (Status == StatusCode.Changed)
                 {
                     command = "update viewers_join_users set " +
@@ -165,7 +165,7 @@ namespace Belsavo.Classes
             }
             else
             {
-                if (Status == StatusCode.New) { command = saveSql; }
+                if (Status == StatusCode.New) { command = insertWithoutExternId; }
                 else if (Status == StatusCode.Changed)
                 {
                     command = "update viewers_join_users set " +
@@ -203,7 +203,7 @@ namespace Belsavo.Classes
                 // makes Changed act as an upsert.
                 if (upd == 0)
                 {
-                    com.CommandText = sql;
+                    com.CommandText = insertFallback;
                     com.ExecuteNonQuery();
                 }
             }
