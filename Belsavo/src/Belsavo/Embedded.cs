@@ -1087,7 +1087,7 @@ namespace Belsavo
       try
       {
         ServicePointManager.ServerCertificateValidationCallback =
-        new RemoteCertificateValidationCallback(IgnoreCertificateErrorHandler);
+        new RemoteCertificateValidationCallback(ValidateServerCertificate);
 
         Trace.TraceInformation("Initialize.");
         ident = new Ident();
@@ -2227,10 +2227,10 @@ namespace Belsavo
         if (save.ShowDialog() == DialogResult.OK)
         {
           string name = save.FileName;
-          StreamWriter sr = new StreamWriter(
+          StreamWriter writer = new StreamWriter(
              name, false, new System.Text.UTF8Encoding(false));
-          sr.Write(sXml);
-          sr.Close();
+          writer.Write(sXml);
+          writer.Close();
           return true;
         }
         else
@@ -2410,7 +2410,7 @@ namespace Belsavo
       try
       {
         ServicePointManager.ServerCertificateValidationCallback =
-          new RemoteCertificateValidationCallback(IgnoreCertificateErrorHandler);
+          new RemoteCertificateValidationCallback(ValidateServerCertificate);
 
         BelsavoService.BelsavoService service = new BelsavoService.BelsavoService();
         service.Url = "http://localhost:50033/BelsavoService.asmx";
@@ -2450,7 +2450,7 @@ namespace Belsavo
       }
     }
 
-    private bool IgnoreCertificateErrorHandler
+    private bool ValidateServerCertificate
     (
 object sender,
 X509Certificate certificate,

@@ -417,14 +417,14 @@ namespace Belsavo.Classes
 				{
 					// The same command and parameters are reused, so only the text changes.
 					cmd.CommandText = insertCommand;
-					object ident = cmd.ExecuteScalar();
+					object insertedId = cmd.ExecuteScalar();
 					
-					if(ident == null)
+					if(insertedId == null)
 					{
 						throw new Exception("Skupinu sa nepodarilo aktualizovať.", new Exception(cmd.CommandText));
 					}
 					
-					Id = (int) ident;
+					Id = (int) insertedId;
 				}
 			}
 			

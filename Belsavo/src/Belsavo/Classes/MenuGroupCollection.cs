@@ -115,10 +115,10 @@ namespace Belsavo.Classes
                             "  and menu.company_id = " + companyId;
 
             // Items created while loading receive this companyId through CreateItem.
-            MenuGroupCollection menus = new MenuGroupCollection(companyId);
-            DatabaseService.LoadCollection(select, menus);
+            MenuGroupCollection menuGroups = new MenuGroupCollection(companyId);
+            DatabaseService.LoadCollection(select, menuGroups);
 
-            return menus;
+            return menuGroups;
         }
 
         [ComVisible(false)]

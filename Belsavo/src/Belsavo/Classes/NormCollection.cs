@@ -81,9 +81,9 @@ namespace Belsavo.Classes
 			int i = 0;
 
 			// iterate over all entries
-			foreach(Norm dec in this)
+			foreach(Norm norm in this)
 			{
-				result[i++] = dec;
+				result[i++] = norm;
 			}
 
 			// return array

@@ -423,8 +423,8 @@ namespace Belsavo.Classes
 				{	// jednoducho zmazeme iba update_date == od tohoto updatu
 					cm.CommandText = "delete top ("+(retVal-1)+") from orders ";
 					cm.CommandText = cm.CommandText+extFilter+" and update_date = @update_date";
-					int ok = cm.ExecuteNonQuery();
-					if(ok == 0)
+					int deletedCount = cm.ExecuteNonQuery();
+					if(deletedCount == 0)
 					{
 						Log.LogService.Log(System.Diagnostics.TraceEventType.Critical,Log.LogType.Example,Log.LogSource.Process,0,"Interná chyba pri mazaní duplicitných objednávok: Stravník si objednal jedlo na terminály a zrušil objednávku viacej jedál. V databáze však zostalo viac rovnaných záznamov.",this);
 					}

@@ -346,7 +346,7 @@ namespace Belsavo.Classes
             // Every parameter is always attached even if the chosen statement does not use it; a
             // zero ExtId, UserId or ExtUserId, a null PaperNo and a null nullable price are sent as
             // database null.
-            SqlParameter[] collection = new SqlParameter[] 
+            SqlParameter[] parameters = new SqlParameter[] 
             {
                 new SqlParameter("@text"	    ,(object)Text		?? System.DBNull.Value),
                 new SqlParameter("@ext_id"	    ,ExtId	== 0    ? System.DBNull.Value : (object)ExtId),
@@ -367,7 +367,7 @@ namespace Belsavo.Classes
             };
 
             SqlCommand cmd = new SqlCommand(statement, con.SqlConnection, con.Transaction);
-            cmd.Parameters.AddRange(collection);
+            cmd.Parameters.AddRange(parameters);
             // A new document goes straight to the insert below, and an update that matched no rows
             // becomes that insert, so a Changed document missing from the database is created.
             if (Status == StatusCode.New || cmd.ExecuteNonQuery() == 0)

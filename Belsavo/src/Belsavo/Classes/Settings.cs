@@ -52,10 +52,10 @@ namespace Belsavo.Classes
         {
             // Looks up companies by login and password base; only a single match counts as a
             // result.
-            CompanyCollection set = CompanyCollection.GetCompanyCollection(ident.Login, ident.PasswordBase);
+            CompanyCollection companies = CompanyCollection.GetCompanyCollection(ident.Login, ident.PasswordBase);
             // No match, several matches, or a null first entry all give null, so callers must
             // handle null rather than an exception.
-            if (set == null || set.Count != 1 || set[0]==null)
+            if (companies == null || companies.Count != 1 || companies[0]==null)
             {
                 return null;
             }
@@ -63,9 +63,9 @@ namespace Belsavo.Classes
             // Only Active, Ident and LogicIdent are copied from the company record into the new
             // Settings.
             Settings item = new Settings();
-            item.Active = set[0].Active;
-            item.Ident = set[0].Ident;
-            item.LogicIdent = set[0].LogicIdent;
+            item.Active = companies[0].Active;
+            item.Ident = companies[0].Ident;
+            item.LogicIdent = companies[0].LogicIdent;
             return item;
         }
         #endregion Loaders

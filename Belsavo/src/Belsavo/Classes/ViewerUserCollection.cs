@@ -124,10 +124,10 @@ namespace Belsavo.Classes
                             "  and users.company_id = " + companyId;
 
             // Passing companyId here makes items built during loading carry the same company.
-            ViewerUserCollection viewers = new ViewerUserCollection(companyId);
-            DatabaseService.LoadCollection(select, viewers);
+            ViewerUserCollection viewerUsers = new ViewerUserCollection(companyId);
+            DatabaseService.LoadCollection(select, viewerUsers);
 
-            return viewers;
+            return viewerUsers;
         }
 
         [ComVisible(false)]

@@ -637,8 +637,8 @@ namespace Evlarix.Business.Services
                 // roll back on it.
                 if (item is ItemBase)
                 {
-                    DeleteFailedEventArgs sfea = new DeleteFailedEventArgs(ex);
-                    (item as ItemBase).OnDeleteFailed(sfea);
+                    DeleteFailedEventArgs dfea = new DeleteFailedEventArgs(ex);
+                    (item as ItemBase).OnDeleteFailed(dfea);
                 }
                 results.Add(new Result(item, ex));
             }
