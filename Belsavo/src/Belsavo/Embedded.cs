@@ -1989,9 +1989,7 @@ namespace Belsavo
         ControlInitialize();
         CompanyCollection cc = new CompanyCollection();
         cc.Add(company);
-        BelsavoService.Ident cid = Ident.ConvertToServiceObject(ident);
-        BelsavoService.Company[] comp = CompanyCollection.ConvertToServiceObject(cc);
-        service.SetCompanies(cid, comp);
+        service.SetCompanies(Ident.ConvertToServiceObject(ident), CompanyCollection.ConvertToServiceObject(cc));
       }
       catch (Exception ex)
       {

@@ -508,7 +508,7 @@ IDataItem
 							,	new SqlParameter("@login"					, this.Login != null ? this.Login : "")
 							,   new SqlParameter("@password"				, this.PasswordBase != null ? this.PasswordBase : "")
 							,	new SqlParameter("@html"					, this.Html			== null ? DBNull.Value : (object)this.Html)
-							,	new SqlParameter("@status"					, (object)StatusCode.Loaded)
+							,	new SqlParameter("@status"					, StatusCode.Loaded)
 							,	new SqlParameter("@area_id"					, this.AreaId > 0 ? (object)this.AreaId : DBNull.Value)
 							,	new SqlParameter("@private_ident_key"		, this.PrivateIdentKey	== null ? DBNull.Value : (object)this.PrivateIdentKey)
 							,	new SqlParameter("@password_plain"			, this.PasswordPlain	== null ? DBNull.Value : (object)this.PasswordPlain)

@@ -351,19 +351,19 @@ namespace Belsavo.Classes
                 new SqlParameter("@text"	    ,(object)Text		?? System.DBNull.Value),
                 new SqlParameter("@ext_id"	    ,ExtId	== 0    ? System.DBNull.Value : (object)ExtId),
 				new SqlParameter("@paper_no"	,(object)PaperNo		?? System.DBNull.Value),
-                new SqlParameter("@system_type"	,(object)(int)PaperType	),
+                new SqlParameter("@system_type"	,(int)PaperType	),
 				new SqlParameter("@user_id"		,UserId == 0		? System.DBNull.Value : (object)UserId),
-                new SqlParameter("@price"		,(object)Price		),
+                new SqlParameter("@price"		,Price		),
 				new SqlParameter("@price_plan"	,PricePlanNullable	!= null			? (object)PricePlanNullable			: System.DBNull.Value),
 				new SqlParameter("@price_trans"	,PriceTransNullable != null			? (object)PriceTransNullable		: System.DBNull.Value),
                 new SqlParameter("@price_fee"	,PriceFeeNullable != null			? (object)PriceFeeNullable			: System.DBNull.Value),
                 new SqlParameter("@price_feelw" ,PriceFeeLWNullable != null			? (object)PriceFeeLWNullable		: System.DBNull.Value),
                 new SqlParameter("@price_payed" ,PricePayedNullable != null			? (object)PricePayedNullable		: System.DBNull.Value),
                 new SqlParameter("@price_emp"   ,PriceEmpNullable != null			? (object)PriceEmpNullable		    : System.DBNull.Value),
-                new SqlParameter("@paper_id"    ,(object)this.Id),
-                new SqlParameter("@paper_date"  ,(object)this.Date), 
+                new SqlParameter("@paper_id"    ,this.Id),
+                new SqlParameter("@paper_date"  ,this.Date), 
                 new SqlParameter("@ext_user_id" ,ExtUserId == 0     ? System.DBNull.Value : (object)ExtUserId),
-				new SqlParameter("@company_id"  ,(object)this.CompanyId)
+				new SqlParameter("@company_id"  ,this.CompanyId)
             };
 
             SqlCommand cmd = new SqlCommand(statement, con.SqlConnection, con.Transaction);

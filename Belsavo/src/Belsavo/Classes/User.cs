@@ -551,8 +551,7 @@ namespace Belsavo.Classes
                 {
                     if (Id < 1 && extId > 0)
                     {
-                        String c = "select top 1 user_id from users where company_id = @company_id and ext_id = @ext_id";
-                        cmd.CommandText = c;
+                        cmd.CommandText = "select top 1 user_id from users where company_id = @company_id and ext_id = @ext_id";
                         Object o = cmd.ExecuteScalar();
 
                         if (!ReferenceEquals(o, null))
@@ -611,8 +610,7 @@ namespace Belsavo.Classes
             public static byte[] GetHash(string str)
             {
                 System.Security.Cryptography.SHA1 sha = new System.Security.Cryptography.SHA1Managed();
-                byte[] bytes = sha.ComputeHash(ASCIIEncoding.UTF8.GetBytes(str));
-                return bytes;
+                return sha.ComputeHash(ASCIIEncoding.UTF8.GetBytes(str));
             }
 
             public static List<byte> StringToDynamicBytes(string text)

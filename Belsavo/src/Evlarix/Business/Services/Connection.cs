@@ -86,9 +86,7 @@ namespace Evlarix.Business.Services
             {
                 throw new Exception("Nie je nastavené pripojenie na databázu.");
             }
-            string strConnection = connectionStringSetting.ConnectionString;
-            SqlConnection con = new SqlConnection(strConnection);
-            return con;
+            return new SqlConnection(connectionStringSetting.ConnectionString);
         }
         #endregion Static methods
     }
