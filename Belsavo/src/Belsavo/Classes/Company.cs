@@ -313,7 +313,7 @@ IDataItem
 		{
 			var con			=	Connection.GetNewConnection();
 
-			string sql		=	"update companies set eat_version = @eat_version, update_date = '" + updateDate.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "' where company_id =" + companyId;
+			string sql		=	"update companies set eat_version = @eat_version, update_date = '" + updateDate.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "' where company_id =" + companyId;
 			SqlCommand cmd	=	new SqlCommand(sql, con.SqlConnection);
 			cmd.Parameters.AddWithValue("@eat_version", eatVersion.Trim());
 			con.SqlConnection.Open();

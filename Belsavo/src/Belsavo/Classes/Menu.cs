@@ -412,9 +412,9 @@ namespace Belsavo.Classes
             // Links orders for the same day, kind and menu_no that have no menu yet to this item.
             // Orders that already have a menu_id are left alone. The day is written as a literal
             // in yyyy-MM-ddTHH:mm:ss, so it must match the stored value to the second.
-            command = new SqlCommand("update orders set menu_id = " + (Id == 0 ? "null" : Id.ToString()) + " where day = '" + Day.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "' and kind_id in (select top 1 kind_id from menu where menu_id " + (Id == 0 ? "is null" : "= " + Id) + ") and menu_no = " + MenuNo + " and menu_id is null", con.SqlConnection, con.Transaction);
+            command = new SqlCommand("update orders set menu_id = " + (Id == 0 ? "null" : Id.ToString()) + " where day = '" + Day.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "' and kind_id in (select top 1 kind_id from menu where menu_id " + (Id == 0 ? "is null" : "= " + Id) + ") and menu_no = " + MenuNo + " and menu_id is null", con.SqlConnection, con.Transaction);
             command.ExecuteNonQuery();
-            command.CommandText = "update orders_history set menu_id " + (Id == 0 ? "= null" : ("=" + Id)) + ", ext_menu_id " + (ExtId == 0 ? "= null" :("="+ExtId))+ " where day = '" + Day.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "' and kind_id in (select top 1 kind_id from menu where menu_id " + (Id == 0 ? "is null" : "=" + Id) + ") and menu_no = " + MenuNo + " and menu_id is null";
+            command.CommandText = "update orders_history set menu_id " + (Id == 0 ? "= null" : ("=" + Id)) + ", ext_menu_id " + (ExtId == 0 ? "= null" :("="+ExtId))+ " where day = '" + Day.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "' and kind_id in (select top 1 kind_id from menu where menu_id " + (Id == 0 ? "is null" : "=" + Id) + ") and menu_no = " + MenuNo + " and menu_id is null";
             command.ExecuteNonQuery();
             #endregion
             Status = StatusCode.Loaded;

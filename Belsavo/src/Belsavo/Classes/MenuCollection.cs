@@ -70,7 +70,7 @@ namespace Belsavo.Classes
                 if (day < min)
                     min = day;
             }
-            string cmd = string.Format("select * from menu where company_id = {0} and day >= '{1}' and day <= '{2}' ", companyId, min.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture), max.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture));
+            string cmd = string.Format("select * from menu where company_id = {0} and day >= '{1}' and day <= '{2}' ", companyId, min.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture), max.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture));
             return GetMenuCollection(cmd);
         }
         [ComVisible(false)]

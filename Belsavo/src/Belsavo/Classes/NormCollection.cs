@@ -108,15 +108,15 @@ namespace Belsavo.Classes
 			// 2010-03-05 14:00 becomes '2010-03-05T00:00:00', so a norm ending later that day is
 			// excluded.
 			return GetNormCollection(companyId, " where norms.ext_id = " + extId 
-				+ " and norms.date_from >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) +  "' and "
-				+ " norms.date_to <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "'");
+				+ " and norms.date_from >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) +  "' and "
+				+ " norms.date_to <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "'");
 		}
 
 		[ComVisible(false)]
 		public static NormCollection GetNormCollection(int companyId, DateTime from, DateTime to)
 		{
-			return GetNormCollection(companyId, "  where norms.date_from >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture)
-				+ "' and norms.date_to <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "'");
+			return GetNormCollection(companyId, "  where norms.date_from >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture)
+				+ "' and norms.date_to <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "'");
 		}
 		
 		[ComVisible(false)]

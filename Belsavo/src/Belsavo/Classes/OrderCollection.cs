@@ -85,7 +85,7 @@ namespace Belsavo.Classes
             // from.Date and to.Date drop the time of day, so both bounds are midnight of their
             // days and both comparisons are inclusive. The dates use an ISO pattern in the
             // invariant culture, so the literal depends on no regional calendar or separator.
-            return GetOrderCollection(companyId, " where users.ext_id = " + extUserId + " and orders.day >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "' and orders.day <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) +"'");
+            return GetOrderCollection(companyId, " where users.ext_id = " + extUserId + " and orders.day >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "' and orders.day <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) +"'");
         }
         [ComVisible(false)]
         public static OrderCollection GetOrderCollection(int companyId, int extUserId, bool changed)
@@ -97,17 +97,17 @@ namespace Belsavo.Classes
         [ComVisible(false)]
         public static OrderCollection GetOrderCollection(int companyId, int extUserId, bool changed, System.DateTime from, System.DateTime to)
         {
-            return GetOrderCollection(companyId, "  where users.ext_id = " + extUserId + " and orders.status " + (changed ? "<> 1" : "= 1") + " and orders.day >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "' and orders.day <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "'");
+            return GetOrderCollection(companyId, "  where users.ext_id = " + extUserId + " and orders.status " + (changed ? "<> 1" : "= 1") + " and orders.day >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "' and orders.day <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "'");
         }
         [ComVisible(false)]
         public static OrderCollection GetOrderCollection(int companyId, System.DateTime from, System.DateTime to)
         {
-            return GetOrderCollection(companyId, "  where orders.day >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "' and orders.day <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "'");
+            return GetOrderCollection(companyId, "  where orders.day >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "' and orders.day <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "'");
         }
         [ComVisible(false)]
         public static OrderCollection GetOrderCollection(int companyId, bool changed, System.DateTime from, System.DateTime to)
         {
-            return GetOrderCollection(companyId, "  where  orders.status " + (changed ? "<> 1" : "= 1") + " and orders.day >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "' and orders.day <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "'");
+            return GetOrderCollection(companyId, "  where  orders.status " + (changed ? "<> 1" : "= 1") + " and orders.day >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "' and orders.day <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "'");
         }
         #endregion
         [ComVisible(false)]

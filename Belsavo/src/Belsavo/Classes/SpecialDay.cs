@@ -155,7 +155,7 @@ namespace Belsavo.Classes
 		[ComVisible(false)]
 		public static SpecialDayCollection GetSpecialDayCollection(int companyId, DateTime from, DateTime to)
 		{
-			return GetSpecialDayCollection(companyId, " where  day >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "' and day <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture) + "'");
+			return GetSpecialDayCollection(companyId, " where  day >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "' and day <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, CultureInfo.InvariantCulture) + "'");
 		}
 
 

@@ -99,21 +99,21 @@ namespace Belsavo.Classes
 		{
 			// Both bounds are cut to midnight by .Date, so 2024-03-05 17:40 becomes
 			// '2024-03-05T00:00:00'. A link matches only if it lies wholly inside the range.
-			return GetUserGroupCollection(companyId, " where groups.ext_id = " + extGroupId + " and users_join_groups.date_from >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "' and  users_join_groups.date_to <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "'");
+			return GetUserGroupCollection(companyId, " where groups.ext_id = " + extGroupId + " and users_join_groups.date_from >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "' and  users_join_groups.date_to <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "'");
 		}
 
 		/// <param name="companyId">Id spoločnosti</param>
 		[ComVisible(false)]
 		public static UserGroupCollection GetUserGroupCollectionU(int companyId, int extUserId, DateTime from, DateTime to)
 		{
-			return GetUserGroupCollection(companyId, "  where users.ext_id = " + extUserId + " and users_join_groups.date_from >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "' and  users_join_groups.date_to <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "'");
+			return GetUserGroupCollection(companyId, "  where users.ext_id = " + extUserId + " and users_join_groups.date_from >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "' and  users_join_groups.date_to <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "'");
 		}
 
 		/// <param name="companyId">Id spoločnosti</param>
 		[ComVisible(false)]
 		public static UserGroupCollection GetUserGroupCollection(int companyId, DateTime from, DateTime to)
 		{
-			return GetUserGroupCollection(companyId, "  where users_join_groups.date_from >= '" + from.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "' and users_join_groups.date_to <= '" + to.Date.ToString("yyyy-MM-ddTHH:mm:ss", System.Globalization.CultureInfo.InvariantCulture) + "'");
+			return GetUserGroupCollection(companyId, "  where users_join_groups.date_from >= '" + from.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "' and users_join_groups.date_to <= '" + to.Date.ToString(DatabaseService.SqlDateTimeFormat, System.Globalization.CultureInfo.InvariantCulture) + "'");
 		}
 
 
