@@ -19,7 +19,7 @@ namespace Belsavo.Classes
 IDataItem
 #endregion
   {
-	#region class itdestruction
+	#region Fields
 	private string name;		
 	private string internalName;
 	private string street;		

@@ -93,7 +93,7 @@ namespace Belsavo.Classes
 		#endregion
 
 		#endregion
-		#region Immo Related routines
+		#region Loaders
 
 		[ComVisible(false)]
 		public static NormCollection GetNormCollection(int companyId, int extId)

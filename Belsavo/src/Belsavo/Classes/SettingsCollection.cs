@@ -97,7 +97,7 @@ namespace Belsavo.Classes
         {
             // Throws on a null obj, because GetArray is called on it. An empty collection gives an
             // empty array to convert.
-            return (Belsavo.BelsavoService.Settings[])Embedded.ChangeTypeObject(typeof(Settings[]), typeof(Belsavo.BelsavoService.Settings[]), obj.GetArray()); ;
+            return (Belsavo.BelsavoService.Settings[])Embedded.ChangeTypeObject(typeof(Settings[]), typeof(Belsavo.BelsavoService.Settings[]), obj.GetArray());
         }
 
         /// <summary>

@@ -365,7 +365,7 @@ namespace Belsavo.Classes
 			get
 			{
 
-				return id; ;
+				return id;
 
 			}
 

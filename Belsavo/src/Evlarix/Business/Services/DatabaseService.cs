@@ -41,7 +41,7 @@ namespace Evlarix.Business.Services
         /// Loads collection of items to Collection. The connection to database is created and after execution cloesed.
         /// Spotrebovava pripojenie k DB
         /// </summary>
-        /// <param name="cmd">Sql Command.</param>
+        /// <param name="cmdStr">Sql Command.</param>
         /// <param name="collection">Collection into which the objects are inserted.</param>
         public static void LoadCollection(string cmdStr, IDataCollection collection)
         {
@@ -54,7 +54,7 @@ namespace Evlarix.Business.Services
         /// Loads collection of items to Collection.
         /// Nespotrebovava pripojenie k DB, iba jeho pouziva v loadeoch pre definitiny
         /// </summary>
-        /// <param name="cmd">Sql Command.</param>
+        /// <param name="cmdStr">Sql Command.</param>
         /// <param name="collection">Collection into which the objects are inserted.</param>
         public static void LoadCollection(string cmdStr, IDataCollection collection, Connection con)
         {
