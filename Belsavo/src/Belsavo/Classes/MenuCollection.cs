@@ -106,8 +106,8 @@ namespace Belsavo.Classes
         {
             try
             {
-                // A fresh connection is opened before loading so the load and the save below share
-                // it.
+                // The connection made here is not used; the load and the save below each make
+                // their own.
                 Evlarix.Business.Services.Connection.GetNewConnection();
                 MenuCollection menu = GetMenuCollection(companyId, days);
                 foreach (Menu me in menu)
